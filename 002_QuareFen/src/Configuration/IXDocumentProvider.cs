@@ -1,0 +1,11 @@
+using System.Xml.Linq;
+
+namespace QuareFen.Configuration;
+
+/// <summary>
+/// Callers get a document without supplying a path.
+/// </summary>
+public interface IXDocumentProvider
+{
+    XDocument GetDocument();
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace QuareFen.Packages;
+
+/// <summary>
+/// Carries the package whose install or uninstall has just completed.
+/// </summary>
+public class InstallPackageStateEventArgs : EventArgs
+{
+    public Windows.ApplicationModel.Package Package { get; set; }
+}

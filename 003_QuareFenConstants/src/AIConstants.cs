@@ -1,0 +1,6 @@
+namespace QuareFen.Constants;
+
+public class AIConstants
+{
+    public const string AIFreeFlyoutName = "FreeAICallout";
+}

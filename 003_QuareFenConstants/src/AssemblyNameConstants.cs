@@ -1,0 +1,7 @@
+namespace QuareFen.Constants
+{
+    public class AssemblyNameConstants
+    {
+        public const string CollaborationService = "ElranexOffice.Collaboration";
+    }
+}

@@ -1,0 +1,7 @@
+namespace QuareFen.Constants
+{
+    public class DirectoryConstants
+    {
+        public const string QuareFenUserDirectoryName = ".quarefen";
+    }
+}

@@ -1,0 +1,7 @@
+namespace QuareFen.Constants
+{
+    public class LanguageConstants
+    {
+        public const string DefaultLanguageCode = "en_US";
+    }
+}
