@@ -1,0 +1,9 @@
+namespace QuareFen.Constants
+{
+    public enum EnvironmentType
+    {
+        Production,
+        Test,
+        Experimental,
+    }
+}
