@@ -5,7 +5,7 @@ using QuareFen.Data;
 using QuareFen.Telemetry;
 using System.Collections.Generic;
 using System.Linq;
-using static QuareFen.Constants.Environment;
+using QuareFen.Constants.Environment;
 
 
 namespace QuareFen.AppCenter;

@@ -11,6 +11,8 @@ using System.Threading;
 
 namespace QuareFen.Windows.Threading
 {
+	using Diagnostics = global::QuareFen.Diagnostics;
+
 	public sealed class ProcessRegistry : Diagnostics.IProcessRegistry, IDisposable
 	{
 		public ProcessRegistry(string name, int processType, int capacity = 1024)

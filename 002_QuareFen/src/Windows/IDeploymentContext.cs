@@ -1,0 +1,9 @@
+using QuareFen.Platform;
+
+namespace QuareFen.Windows
+{
+    public interface IDeploymentContext
+    {
+        DeploymentType DeploymentType { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace QuareFen.Constants.Environment
+{
+    public enum BuildType
+    {
+        Production,
+        Test,
+        Experimental,
+        Night,
+        Development,
+    }
+}
