@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Linq;
+using QuareFen.Wpf.Controls;
 using QuareFen.Wpf.Dialogs;
 
 namespace QuareFen.Wpf.AttachedBehaviors

@@ -36,6 +36,32 @@ namespace QuareFen.Wpf.Controls
             }
         }
 
+        /// <summary>
+        /// The descendants of the given type in the visual tree, depth first; the element itself
+        /// is not included.
+        /// </summary>
+        public static IEnumerable<T> ChildrenOfType<T>(this DependencyObject element)
+            where T : DependencyObject
+        {
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(element, i);
+                if (child is T typedChild)
+                    yield return typedChild;
+                foreach (T descendant in child.ChildrenOfType<T>())
+                    yield return descendant;
+            }
+        }
+
+        /// <summary>
+        /// The first descendant of the given type in the visual tree, or null.
+        /// </summary>
+        public static T FindChildByType<T>(this DependencyObject element)
+            where T : DependencyObject
+        {
+            return element.ChildrenOfType<T>().FirstOrDefault();
+        }
+
         private static DependencyObject GetParent(this DependencyObject element)
         {
             DependencyObject dependencyObject = null;

@@ -1,0 +1,10 @@
+namespace QuareFen.Wpf.Dialogs
+{
+    /// <summary>
+    /// The buttons a <see cref="MessageBoxDialog"/> shows.
+    /// </summary>
+    public enum MessageBoxButton
+    {
+        OK
+    }
+}
