@@ -168,7 +168,7 @@ namespace QuareFen.AppCenter
             else
             {
                 this.logger.LogError(e.ExceptionObject.ToString());
-                this.telemetry.SendMessage(e.ExceptionObject.ToString(), SeverityLevel.General, false);
+                this.telemetry.SendMessage(e.ExceptionObject.ToString(), SeverityLevel.Error, false);
             }
         }
 

@@ -51,14 +51,14 @@ namespace QuareFen.AppCenter.Configuration
                 {
                     var message = $"Failed to parse json string read from the payload.";
                     logger.LogError($"{nameof(PayloadInstallConfigurationDataSource)}: {message}");
-                    telemetry.SendMessage(message, SeverityLevel.LEVEL_ERROR);
+                    telemetry.SendMessage(message, SeverityLevel.Error);
                 }
             }
             else
             {
                 var message = $"Failed to read the payload from the executable.";
                 logger.LogError($"{nameof(PayloadInstallConfigurationDataSource)}: {message}");
-                telemetry.SendMessage(message, SeverityLevel.LEVEL_ERROR);
+                telemetry.SendMessage(message, SeverityLevel.Error);
             }
 
             return readSuccess;

@@ -35,7 +35,7 @@ namespace QuareFen.Telemetry.SentryIO
             set
             {
                 if (scope.User == null)
-                    scope.User = new global::Sentry.User();
+                    scope.User = new global::Sentry.SentryUser();
 
                 scope.User.Id = value;
             }
@@ -60,7 +60,7 @@ namespace QuareFen.Telemetry.SentryIO
 
         public ISpan GetSpan()
         {
-            return new SpanProxy(scope.GetSpan());
+            return new SpanProxy(scope.Span);
         }
 
         public void AddExtra(string key, object value)
@@ -93,6 +93,6 @@ namespace QuareFen.Telemetry.SentryIO
         /// in "logs\app.txt" is sent as "app.txt".
         /// </summary>
         private void AddAttachment(string filePath, global::Sentry.AttachmentType type, string contentType) =>
-            scope.AddAttachment(new global::Sentry.Attachment(type, new ReadWriteFileAttachment(filePath), Path.GetFileName(filePath), contentType));
+            scope.AddAttachment(new global::Sentry.SentryAttachment(type, new ReadWriteFileAttachment(filePath), Path.GetFileName(filePath), contentType));
     }
 }

@@ -36,7 +36,7 @@ namespace QuareFen.Telemetry.SentryIO
 
             try
             {
-                global::Sentry.SentrySdk.AddBreadcrumb(message, category, type, data, level);
+                global::Sentry.SentrySdk.AddBreadcrumb(message, category, type, data, level.ToBreadcrumbLevel());
             }
             finally
             {
@@ -55,6 +55,14 @@ namespace QuareFen.Telemetry.SentryIO
         public EventId SendException(Exception ex, bool sendMultiple = false)
         {
             return SendEventInternal(new global::Sentry.SentryEvent(ex), null, null, null, SeverityLevel.Error, sendMultiple);
+        }
+
+        /// <summary>
+        /// The HRESULT goes along as a tag, e.g. "0x80073CF9", so COM failures group by error code.
+        /// </summary>
+        public EventId SendComException(System.Runtime.InteropServices.COMException ex)
+        {
+            return SendException(null, ex, null, new Dictionary<string, string> { ["HResult"] = $"0x{ex.HResult:X8}" });
         }
 
         public EventId SendMessage(string message, SeverityLevel severityLevel = SeverityLevel.Info, bool sendMultiple = false)
@@ -88,7 +96,7 @@ namespace QuareFen.Telemetry.SentryIO
                 if (message != null)
                     evnt.Message = message;
 
-                evnt.Level = severityLevel;
+                evnt.Level = severityLevel.ToSentryLevel();
 
                 if (data != null)
                     global::Sentry.HasExtraExtensions.SetExtras(evnt, data);
@@ -199,7 +207,7 @@ namespace QuareFen.Telemetry.SentryIO
                         sentryIOOptions.TracesSampleRate = options.TracesSampleRate;
                         // Without a filter, every level is sent.
                         sendFilter = options.SendFilter ?? (level => true);
-                        sentryIOOptions.BeforeSend = OnBeforeSend;
+                        sentryIOOptions.SetBeforeSend(OnBeforeSend);
 
                         // A null or empty value adds no tag.
                         if (!string.IsNullOrEmpty(options.ApplicationName))

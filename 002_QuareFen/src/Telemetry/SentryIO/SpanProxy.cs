@@ -22,12 +22,12 @@ namespace QuareFen.Telemetry.SentryIO
 
         public void Finish(SpanStatus status)
         {
-            span.Finish(status);
+            span.Finish((global::Sentry.SpanStatus)status);
         }
 
         public void Finish(Exception exception, SpanStatus status)
         {
-            span.Finish(exception, status);
+            span.Finish(exception, (global::Sentry.SpanStatus)status);
         }
 
         public void Finish(Exception exception)

@@ -5,12 +5,12 @@ namespace QuareFen.Telemetry.SentryIO
     /// </summary>
     internal class TransactionProxy : SpanProxy, ITransaction
     {
-        public TransactionProxy(global::Sentry.ITransaction transaction) : base(transaction)
+        public TransactionProxy(global::Sentry.ITransactionTracer transaction) : base(transaction)
         {
             this.Transaction = transaction;
         }
 
-        internal global::Sentry.ITransaction Transaction { get; }
+        internal global::Sentry.ITransactionTracer Transaction { get; }
 
         public string Name => Transaction.Name;
     }
