@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using QuareFen.Logging;
+using QuareFen.Telemetry;
+using QuareFen.Telemetry.SentryIO;
+using Xunit;
+
+namespace QuareFen.Tests
+{
+    /// <summary>
+    /// Sentry sends to a loopback HttpListener standing in for the Sentry host. The telemetry's
+    /// state is process-wide, so each test uses its own messages.
+    /// </summary>
+    public class TelemetryTests : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        private readonly List<string> envelopes = new List<string>();
+        private readonly string dsn;
+
+        public TelemetryTests()
+        {
+            var port = FreePort();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            dsn = $"http://testkey@127.0.0.1:{port}/1";
+            _ = ReceiveAsync();
+        }
+
+        [Fact]
+        public void SendsExceptionAndTransactionThroughMsTelemetry()
+        {
+            var telemetry = MsTelemetry.Instance;
+            var parameters = new TelemetryRuntimeParameters("ElranexInstaller", dsn, "Test", level => level != global::Sentry.SentryLevel.Warning, new NullLogger());
+
+            using (new TelemetryRuntime(parameters))
+            {
+                telemetry.SendException(Thrown("job exception"));
+                telemetry.SendException(Thrown("job exception"));
+                telemetry.SendException(Thrown("job exception"), sendMultiple: true);
+                telemetry.SendMessage("job warning", SeverityLevel.Warning);
+                telemetry.SendComException(new COMException("job com", unchecked((int)0x80073CF9)));
+
+                var transaction = telemetry.StartTransaction("JobTransaction", "job.family");
+                telemetry.WithScope(scope => scope.Transaction = transaction).Dispose();
+                transaction.StartChild("job.child").Finish();
+                transaction.Finish(SpanStatus.Ok);
+            }
+
+            Assert.Equal(2, Received("\"value\":\"job exception\"").Count());
+            Assert.Empty(Received("{\"message\":\"job warning\"}"));
+            Assert.Contains("\"HResult\":\"0x80073CF9\"", Assert.Single(Received("\"value\":\"job com\"")));
+            Assert.Contains("\"op\":\"job.child\"", Assert.Single(Received("\"transaction\":\"JobTransaction\"")));
+        }
+
+        [Theory]
+        [InlineData(SpanStatus.Ok, "ok")]
+        [InlineData(SpanStatus.Cancelled, "cancelled")]
+        [InlineData(SpanStatus.InternalError, "internal_error")]
+        public void FinishSendsSpanStatus(SpanStatus status, string sentStatus)
+        {
+            var name = "StatusTransaction" + sentStatus;
+            using (new TelemetryRuntime(new TelemetryRuntimeParameters("ElranexInstaller", dsn, "Test", _ => true, new NullLogger())))
+            {
+                MsTelemetry.Instance.StartTransaction(name, "status").Finish(new InvalidOperationException(), status);
+            }
+
+            Assert.Contains($"\"status\":\"{sentStatus}\"", Assert.Single(Received($"\"transaction\":\"{name}\"")));
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+
+        private static Exception Thrown(string message)
+        {
+            try
+            {
+                throw new InvalidOperationException(message);
+            }
+            catch (Exception ex)
+            {
+                return ex;
+            }
+        }
+
+        private static int FreePort()
+        {
+            var tcp = new TcpListener(IPAddress.Loopback, 0);
+            tcp.Start();
+            var port = ((IPEndPoint)tcp.LocalEndpoint).Port;
+            tcp.Stop();
+            return port;
+        }
+
+        private IEnumerable<string> Received(string text)
+        {
+            lock (envelopes)
+            {
+                return envelopes.Where(e => e.Contains(text)).ToList();
+            }
+        }
+
+        private async Task ReceiveAsync()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await listener.GetContextAsync();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+
+                var body = context.Request.InputStream;
+                if (context.Request.Headers["Content-Encoding"] == "gzip")
+                {
+                    body = new GZipStream(body, CompressionMode.Decompress);
+                }
+
+                using (var reader = new StreamReader(body))
+                {
+                    var envelope = reader.ReadToEnd();
+                    lock (envelopes)
+                    {
+                        envelopes.Add(envelope);
+                    }
+                }
+
+                context.Response.StatusCode = 200;
+                context.Response.Close();
+            }
+        }
+    }
+}
