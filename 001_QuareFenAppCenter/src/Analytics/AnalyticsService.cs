@@ -205,8 +205,9 @@ namespace QuareFen.AppCenter.Analytics
             try
             {
                 var configuration = configurationProvider.GetConfiguration();
-                // Closing the application reports App. Any other cancel reports User.
-                var cancelType = isAppExit ? CancelType.App : CancelType.User;
+                // Closing the application reports ExitInstaller. Any other cancel reports
+                // ReturnToSelection.
+                var cancelType = isAppExit ? CancelType.ExitInstaller : CancelType.ReturnToSelection;
                 var analytic = AppCenterEvents.InstallerMainCancel.Create(
                     executionTimeInMs, cancelType, configuration.TrackingId);
                 analyticsClient.SendAnalytic(analytic);

@@ -705,7 +705,7 @@ internal class MainWindowViewModel : BindableBase
 				// The launch analytic is sent only when the runner reports success.
 				if (success)
 				{
-					analyticsService.SendInstallerAppLaunchAnalytic(installationSource);
+					analyticsService.SendInstallerAppLaunchAnalytic(installationSource, true);
 				}
 			}
 		}

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace QuareFen.Constants.Analytics;
 
-public record GA4Configuration(string MeasurementId, string ApiSecret);
+public record GA4Configuration(string MeasurementId, string ApiSecret, string NickName);
 
 /// <summary>
 /// GA4 streams by nickname, then by environment. The measurement ids and API secrets are
@@ -13,16 +13,16 @@ public static class GA4Configurations
     public static readonly IReadOnlyDictionary<string, IReadOnlyDictionary<EnvironmentType, GA4Configuration>> GA4ConfigurationMap =
         new Dictionary<string, IReadOnlyDictionary<EnvironmentType, GA4Configuration>>
         {
-            ["quarefen"] = Create("QUAREFEN"),
-            ["officesuite"] = Create("OFFICESUITE"),
-            ["pdfextra"] = Create("PDFEXTRA"),
-            ["mobidrive"] = Create("MOBIDRIVE"),
+            ["quarefen"] = Create("quarefen", "QUAREFEN"),
+            ["officesuite"] = Create("officesuite", "OFFICESUITE"),
+            ["pdfextra"] = Create("pdfextra", "PDFEXTRA"),
+            ["mobidrive"] = Create("mobidrive", "MOBIDRIVE"),
         };
 
-    private static IReadOnlyDictionary<EnvironmentType, GA4Configuration> Create(string stream) =>
+    private static IReadOnlyDictionary<EnvironmentType, GA4Configuration> Create(string nickName, string stream) =>
         new Dictionary<EnvironmentType, GA4Configuration>
         {
-            [EnvironmentType.Production] = new($"YOUR_GA4_{stream}_MEASUREMENT_ID", $"YOUR_GA4_{stream}_API_SECRET"),
-            [EnvironmentType.Test] = new($"YOUR_GA4_{stream}_TEST_MEASUREMENT_ID", $"YOUR_GA4_{stream}_TEST_API_SECRET"),
+            [EnvironmentType.Production] = new($"YOUR_GA4_{stream}_MEASUREMENT_ID", $"YOUR_GA4_{stream}_API_SECRET", nickName),
+            [EnvironmentType.Test] = new($"YOUR_GA4_{stream}_TEST_MEASUREMENT_ID", $"YOUR_GA4_{stream}_TEST_API_SECRET", nickName),
         };
 }

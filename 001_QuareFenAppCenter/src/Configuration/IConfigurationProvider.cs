@@ -1,0 +1,10 @@
+namespace QuareFen.AppCenter.Configuration
+{
+    /// <summary>
+    /// Reads the configuration parsed from the command line at start.
+    /// </summary>
+    public interface IConfigurationProvider
+    {
+        AppCenterConfiguration GetConfiguration();
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuareFen.AppCenter
+{
+    using System;
+
+    public interface IAppVersionProvider
+    {
+        Version AppVersion { get; }
+    }
+}

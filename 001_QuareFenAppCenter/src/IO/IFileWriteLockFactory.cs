@@ -1,0 +1,6 @@
+namespace QuareFen.AppCenter.IO;
+
+public interface IFileWriteLockFactory
+{
+    IFileWriteLock Create(string filePath);
+}

@@ -1,0 +1,8 @@
+using QuareFen.Data;
+
+namespace QuareFen.AppCenter.Payload;
+
+public interface IPayloadParser
+{
+    bool TryParse(string jsonString, out InstallConfigurationData payload);
+}
