@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json;
+using System.Threading.Tasks;
+using System.Web;
+using Quarefen.GA4Analytics;
+using QuareFen.AppCenter;
+using QuareFen.AppCenter.Analytics;
+using QuareFen.AppCenter.Configuration;
+using QuareFen.Configuration;
+using QuareFen.Constants.Analytics;
+using QuareFen.Data;
+using QuareFen.Logging;
+using Xunit;
+using Streams = QuareFen.AppCenter.Analytics.AppCenterEvents.AnalyticStreams;
+
+namespace QuareFen.Tests;
+
+/// <summary>
+/// GA4AnalyticsImpl posts to a loopback HttpListener standing in for the GA4 host.
+/// </summary>
+public sealed class AnalyticsTests : IDisposable
+{
+    private readonly string directory = Path.Combine(Path.GetTempPath(), "quarefen-tests-" + Guid.NewGuid());
+    private readonly HttpListener listener = new HttpListener();
+    private readonly List<(string Query, JsonElement Body)> received = new();
+    private readonly string host;
+
+    private readonly InstallConfigurationData data = new()
+    {
+        Products = new[] { "mobioffice" },
+        OptionalModules = new[] { "documents", "mail" },
+        AnalyticsId = "12.34",
+        AccountId = "account-1",
+        InstallerId = "installer-1",
+        GA4QuareFenPrimary = "quarefen",
+        GA4QuareFenSecondary = "pdfextra",
+        GA4ElranexOfficePrimary = "officesuite",
+        GA4ElranexPdfPrimary = "pdfextra",
+        GA4ElranexDrivePrimary = "unknown",
+    };
+
+    public AnalyticsTests()
+    {
+        Directory.CreateDirectory(directory);
+        var tcp = new TcpListener(IPAddress.Loopback, 0);
+        tcp.Start();
+        host = $"http://127.0.0.1:{((IPEndPoint)tcp.LocalEndpoint).Port}";
+        tcp.Stop();
+        listener.Prefixes.Add(host + "/");
+        listener.Start();
+        _ = ReceiveAsync();
+    }
+
+    public void Dispose()
+    {
+        listener.Close();
+        Directory.Delete(directory, true);
+    }
+
+    [Fact]
+    public void EventsReachGA4AsMeasurementProtocolRequests()
+    {
+        var activation = new Activation();
+        var ga4 = new GA4AnalyticsImpl(directory, activation, host);
+        var client = new AnalyticsClient(ga4, Configuration("Test", debugView: true), new Provider(data), NicknamesConverter("Test"),
+            new AnalyticStreamToNicknamesConverter(new Provider(data)), new AppVersionProvider());
+
+        client.SendAnalytic(AppCenterEvents.InstallerBootstrapperStart.Create(data.Products, data.OptionalModules, AppCenterEvents.LaunchType.AutoInitial, "track-1"));
+        client.SendAnalytic(AppCenterEvents.InstallSuccess.Create("track-1", AppCenterEvents.InstallSuccess.ProductType.ElranexOffice));
+        ga4.TrackRequest(new EventRequest("G-X", "secret", null, null, ga4.CreateEvent("no_client")));
+        client.Dispose();
+
+        Assert.True(activation.Started && activation.Stopped);
+        // install_success goes to the QuareFen streams (primary and secondary) and the product's.
+        Assert.Equal(
+            new[] { "QUAREFEN_TEST", "QUAREFEN_TEST", "PDFEXTRA_TEST", "OFFICESUITE_TEST" }.Select(s => $"YOUR_GA4_{s}_MEASUREMENT_ID").Append("G-X"),
+            received.Select(r => HttpUtility.ParseQueryString(r.Query)["measurement_id"]));
+        Assert.Equal("?measurement_id=YOUR_GA4_QUAREFEN_TEST_MEASUREMENT_ID&api_secret=YOUR_GA4_QUAREFEN_TEST_API_SECRET", received[0].Query);
+
+        var start = received[0].Body;
+        Assert.Equal("12.34", start.GetProperty("client_id").GetString());
+        Assert.Equal("account-1", start.GetProperty("user_id").GetString());
+        Assert.True(start.GetProperty("user_properties").GetProperty("os").TryGetProperty("value", out _));
+        var startEvent = start.GetProperty("events").EnumerateArray().Single();
+        Assert.Equal("installer_bootstrapper_start", startEvent.GetProperty("name").GetString());
+        var parameters = startEvent.GetProperty("params");
+        foreach (var (key, value) in new[] { ("products", "mobioffice"), ("optional_modules", "documents,mail"), ("launch_type", "auto_initial"),
+            ("boostrapper_type", "embedded"), ("tracking_id", "track-1"), ("module", "Installer"), ("iid", "installer-1") })
+        {
+            Assert.Equal(value, parameters.GetProperty(key).GetString());
+        }
+        Assert.Equal(1, parameters.GetProperty("debug_mode").GetInt32());
+        Assert.True(parameters.TryGetProperty("session_id", out _) && parameters.TryGetProperty("engagement_time_msec", out _));
+
+        Assert.Equal("install_success", received[1].Body.GetProperty("events")[0].GetProperty("name").GetString());
+        // A request without a client id uses the one kept in the data folder.
+        Assert.Equal(File.ReadAllText(Path.Combine(directory, "ga4_client_id")), received[4].Body.GetProperty("client_id").GetString());
+    }
+
+    [Theory]
+    [InlineData("Production", (int)(Streams.QuareFen | Streams.ElranexPdf), "QUAREFEN", "PDFEXTRA")]
+    [InlineData("Test", (int)Streams.ElranexOffice, "OFFICESUITE_TEST")]
+    [InlineData("Experimental", (int)Streams.ElranexPdf, "PDFEXTRA")]
+    [InlineData("Test", (int)Streams.ElranexDrive, "QUAREFEN_TEST")]
+    public void StreamsMapToTheGA4ConfigurationsOfTheEnvironment(string environment, int streams, params string[] expected)
+    {
+        var nicknames = new AnalyticStreamToNicknamesConverter(new Provider(data)).Convert((Streams)streams);
+
+        var configurations = NicknamesConverter(environment).Convert(nicknames);
+
+        Assert.Equal(expected.Select(e => $"YOUR_GA4_{e}_MEASUREMENT_ID"), configurations.Select(c => c.MeasurementId));
+    }
+
+    private NicknamesToGAConfigurationConverter NicknamesConverter(string environment) =>
+        new(new EnvironmentContext(Configuration(environment, false)), new NullLogger(), DefaultAnalyticsConfigurations.AppCenter);
+
+    private TestConfiguration Configuration(string environment, bool debugView)
+    {
+        var path = Path.Combine(directory, $"{environment}-{debugView}.xml");
+        File.WriteAllText(path, $"<TestConfiguration><Environment>{environment}</Environment><GA4DebugView>{debugView}</GA4DebugView></TestConfiguration>");
+        return new TestConfiguration(new ReloadingXDocumentProvider(new XDocumentLoader(new NullLogger()), path));
+    }
+
+    private async Task ReceiveAsync()
+    {
+        while (true)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = await listener.GetContextAsync();
+            }
+            catch (Exception)
+            {
+                return;
+            }
+
+            using (var document = await JsonDocument.ParseAsync(context.Request.InputStream))
+            {
+                lock (received)
+                {
+                    received.Add((context.Request.Url.Query, document.RootElement.Clone()));
+                }
+            }
+
+            context.Response.StatusCode = 204;
+            context.Response.Close();
+        }
+    }
+
+    private sealed class Provider(InstallConfigurationData data) : IInstallConfigurationDataProvider
+    {
+        public InstallConfigurationData GetInstallConfigurationData() => data;
+    }
+
+    private sealed class Activation : IApplicationActivation
+    {
+        public bool Started { get; private set; }
+
+        public bool Stopped { get; private set; }
+
+        public event EventHandler<bool> TimerTick;
+
+        public void StartTimer() => Started = TimerTick != null;
+
+        public void StopTimer() => Stopped = true;
+    }
+}
