@@ -221,7 +221,7 @@ namespace QuareFen.AppCenter.Installations
             Uri updateUri = updateUriProvider.GetUpdateUri(applicationName, version);
 
             logger.LogInfo($"PackageUpdater: Getting AppInstaller for package '{packageFamilyName}' from {updateUri} ...");
-            var appInstaller = await appInstallerDownloader.DownloadAsync(updateUri).ConfigureAwait(false);
+            var appInstaller = await appInstallerDownloader.DownloadAsync(updateUri, CancellationToken.None).ConfigureAwait(false);
             logger.LogInfo($"PackageUpdater: Downloaded AppInstaller version {appInstaller.Version} for package '{packageFamilyName}'.");
 
             return appInstaller;

@@ -30,7 +30,7 @@ public class DependencyPackages
     public event EventHandler<DependencyPackageMissingFromAppInstallerEventArgs>? OnDependencyPackageMissingFromAppInstaller;
     public event EventHandler<Exception>? OnGetDependencyPackagesError;
 
-    public async Task<IEnumerable<Uri>> GetUrisOfDependencyPackagesNeedToInstallAsync(
+    public async Task<PackageDependencies> GetDependencyPackagesNeedToInstallAsync(
         AppInstaller installer,
         CancellationToken cancellationToken)
     {
@@ -38,7 +38,7 @@ public class DependencyPackages
         // as an event, then handled by the fallback below rather than thrown to the caller.
         try
         {
-            var result = await GetUrisOfDependencyPackagesNeedToInstallAsyncInternal(installer, cancellationToken);
+            var result = await GetDependencyPackagesNeedToInstallAsyncInternal(installer, cancellationToken);
             return result;
         }
         catch (Exception ex)
@@ -48,7 +48,8 @@ public class DependencyPackages
         }
 
         // Fallback: without manifest data nothing can be checked, so every dependency listed for
-        // this processor architecture is returned, even ones already installed.
+        // this processor architecture is returned for the package manager, even ones already
+        // installed, and none to install apart.
         var dependencyPackagesForCurrentArchitecture =
             installer.DependencyPackages.Where(p =>
                 IsPackageProcessorArchitectureMatchingCurrentMachineProcessorArchitecture(
@@ -60,10 +61,10 @@ public class DependencyPackages
                 {string.Join(",\n",
                 dependencyPackagesForCurrentArchitecture.Select(x => $"Name: '{x.Name}', Version: '{x.Version}'"))}");
 
-        return dependencyPackagesForCurrentArchitecture.Select(x => x.Uri);
+        return new PackageDependencies(dependencyPackagesForCurrentArchitecture.ToList(), Array.Empty<AppxManifestDependency>());
     }
 
-    private async Task<IEnumerable<Uri>> GetUrisOfDependencyPackagesNeedToInstallAsyncInternal(
+    private async Task<PackageDependencies> GetDependencyPackagesNeedToInstallAsyncInternal(
         AppInstaller installer,
         CancellationToken cancellationToken)
     {
@@ -173,24 +174,26 @@ public class DependencyPackages
             }
         }
 
-        var urisOfRequiredDependencies = new List<Uri>();
+        var appInstallerDependencies = new List<DependencyPackage>();
+        var otherDependencies = new List<AppxManifestDependency>();
 
         foreach (var missingDependency in frameworkPackagesNotFoundOrDoesntHaveMinVersionRequiredInstalled)
         {
             // Name and Publisher must both match exactly. Only the first matching entry is used,
-            // so one URI is added per missing dependency.
+            // so one package is added per missing dependency.
             var matchingDependencyPackage = installer.DependencyPackages.FirstOrDefault(
                 dep => dep.Name == missingDependency.Name &&
                        dep.Publisher == missingDependency.Publisher);
 
             if (matchingDependencyPackage is not null)
             {
-                urisOfRequiredDependencies.Add(matchingDependencyPackage.Uri);
+                appInstallerDependencies.Add(matchingDependencyPackage);
             }
             else
             {
-                // A missing WebView2 entry produces no event or error log; it is still left out of
-                // the result.
+                // Without a package in the descriptor it must be installed apart. A missing
+                // WebView2 entry produces no event or error log.
+                otherDependencies.Add(missingDependency);
                 if (!missingDependency.Name.Contains("WebView2"))
                 {
                     OnDependencyPackageMissingFromAppInstaller?.Invoke(this, new DependencyPackageMissingFromAppInstallerEventArgs(missingDependency.Name,  missingDependency.Publisher));
@@ -200,7 +203,7 @@ public class DependencyPackages
             }
         }
 
-        return urisOfRequiredDependencies;
+        return new PackageDependencies(appInstallerDependencies, otherDependencies);
     }
 
     /// <summary>
@@ -246,14 +249,6 @@ public class DependencyPackages
         }
     }
 
-    private enum DependencyType
-    {
-        PackageDependency
-        , ExternalDependency
-    }
-
-    private record AppxManifestDependency(DependencyType Type, string Name, string Publisher, Version MinVersion);
-    
     private async Task<List<AppxManifestDependency>> GetAppxManifestDependenciesAsync(
         Uri packageUri, 
         CancellationToken cancellationToken)
@@ -298,6 +293,7 @@ public class DependencyPackages
                     depType,
                     name,
                     (string?)e.Attribute("Publisher") ?? string.Empty,
+                    (bool?)e.Attribute("Optional") ?? false,
                     minVersion
                 );
             })

@@ -7,5 +7,5 @@ namespace QuareFen.Packages;
 /// </summary>
 public class InstallPackageStateEventArgs : EventArgs
 {
-    public Windows.ApplicationModel.Package Package { get; set; }
+    public global::Windows.ApplicationModel.Package Package { get; set; }
 }

@@ -7,13 +7,13 @@ namespace QuareFen.Packages;
 /// </summary>
 public class PackageWatcher : IPackageWatcher
 {
-    private readonly Windows.ApplicationModel.PackageCatalog packageCatalog;
+    private readonly global::Windows.ApplicationModel.PackageCatalog packageCatalog;
 
     public PackageWatcher()
     {
         // Only the current user's catalog is watched, so installs made for other users raise
         // nothing here.
-        packageCatalog = Windows.ApplicationModel.PackageCatalog.OpenForCurrentUser();
+        packageCatalog = global::Windows.ApplicationModel.PackageCatalog.OpenForCurrentUser();
 
         packageCatalog.PackageUninstalling += PackageCatalog_PackageUninstalling;
         packageCatalog.PackageInstalling += PackageCatalog_PackageInstalling;
@@ -22,7 +22,7 @@ public class PackageWatcher : IPackageWatcher
     public event EventHandler<InstallPackageStateEventArgs> PackageUninstalled;
     public event EventHandler<InstallPackageStateEventArgs> PackageInstalled;
     
-    private void PackageCatalog_PackageUninstalling(Windows.ApplicationModel.PackageCatalog sender, Windows.ApplicationModel.PackageUninstallingEventArgs args)
+    private void PackageCatalog_PackageUninstalling(global::Windows.ApplicationModel.PackageCatalog sender, global::Windows.ApplicationModel.PackageUninstallingEventArgs args)
     {
         // The catalog raises this event repeatedly while work is in progress; filtering on
         // IsComplete makes subscribers see each uninstall once.
@@ -35,7 +35,7 @@ public class PackageWatcher : IPackageWatcher
         }
     }
 
-    private void PackageCatalog_PackageInstalling(Windows.ApplicationModel.PackageCatalog sender, Windows.ApplicationModel.PackageInstallingEventArgs args)
+    private void PackageCatalog_PackageInstalling(global::Windows.ApplicationModel.PackageCatalog sender, global::Windows.ApplicationModel.PackageInstallingEventArgs args)
     {
         // Same filter for installs: intermediate progress notifications are dropped and only the
         // final one is forwarded.

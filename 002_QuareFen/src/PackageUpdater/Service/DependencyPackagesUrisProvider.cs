@@ -8,12 +8,12 @@ using QuareFen.Telemetry;
 
 namespace QuareFen.PackageUpdater.Service;
 
-public class DependencyPackagesUrisProvider : IDependencyPackagesUrisProvider
+public class PackageDependenciesProvider : IPackageDependenciesProvider
 {
     private readonly ILogger logger;
     private readonly ITelemetry telemetry;
 
-    public DependencyPackagesUrisProvider(ILogger logger, ITelemetry telemetry)
+    public PackageDependenciesProvider(ILogger logger, ITelemetry telemetry)
     {
         this.logger = logger;
         this.telemetry = telemetry;
@@ -23,7 +23,7 @@ public class DependencyPackagesUrisProvider : IDependencyPackagesUrisProvider
     /// A new DependencyPackages is built on every call, so the handlers attached here see only this
     /// call's events.
     /// </summary>
-    public async Task<IEnumerable<Uri>> GetUris(AppInstaller appInstaller, CancellationToken cancellationToken)
+    public async Task<PackageDependencies> GetPackageDependencies(AppInstaller appInstaller, CancellationToken cancellationToken)
     {
         var dependencyPackages = new DependencyPackages(logger);
         dependencyPackages.OnDependencyPackageMissingFromAppInstaller += DependencyPackages_OnDependencyPackageMissingFromAppInstaller;
@@ -31,7 +31,7 @@ public class DependencyPackagesUrisProvider : IDependencyPackagesUrisProvider
 
         try
         {
-            return await dependencyPackages.GetUrisOfDependencyPackagesNeedToInstallAsync(appInstaller, cancellationToken);
+            return await dependencyPackages.GetDependencyPackagesNeedToInstallAsync(appInstaller, cancellationToken);
         }
         finally
         {
@@ -54,7 +54,7 @@ public class DependencyPackagesUrisProvider : IDependencyPackagesUrisProvider
     }
 
     /// <summary>
-    /// Errors reported through this event go to telemetry and are not rethrown, so how GetUris ends
+    /// Errors reported through this event go to telemetry and are not rethrown, so how the call ends
     /// depends on DependencyPackages alone.
     /// </summary>
     private void DependencyPackages_OnGetDependencyPackagesError(object sender, Exception e)

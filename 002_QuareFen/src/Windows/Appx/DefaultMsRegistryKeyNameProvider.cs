@@ -39,7 +39,7 @@ namespace QuareFen.Windows.Appx
 
         private string GetDeploymentTypeKeyName()
         {
-            return MsRegistryKeyNameProvider.GetQuareFenRootKeyName(this.deploymentType);
+            return MsAppDataPathProvider.GetQuareFenFolderName(this.deploymentType);
         }
     }
 }
