@@ -1,0 +1,6 @@
+namespace QuareFen.AppCenter;
+
+public interface IUserFlowProvider
+{
+    UserFlow GetUserFlow();
+}

@@ -1,0 +1,6 @@
+namespace QuareFen.AppCenter.Localization;
+
+public interface ILocalizationService
+{
+    string Localize(string resourceName);
+}
