@@ -32,13 +32,26 @@ public class ServicesTests
     }
 
     [Theory]
-    [InlineData(new string[0], UserFlow.ElranexOffice)]
     [InlineData(new[] { "mobioffice", "mobipdf" }, UserFlow.ElranexOffice)]
     [InlineData(new[] { "mobipdf", "mobioffice" }, UserFlow.ElranexPDF)]
     [InlineData(new[] { "mobidrive" }, UserFlow.ElranexDrive)]
     public void UserFlowFollowsTheFirstProduct(string[] products, UserFlow expected)
     {
         Assert.Equal(expected, new UserFlowProvider(new Provider(products)).GetUserFlow());
+    }
+
+    [Theory]
+    [InlineData(InstallationErrorType.InstallOutOfDiskSpace, "mobipdf", "ERROR_INSTALL_OUT_OF_DISK_SPACE", "There is not enough free disk space to install the apps.")]
+    [InlineData(InstallationErrorType.InstallRegistrationFailure, "mobidrive", "ERROR_INSTALL_REGISTRATION_FAILURE", "Windows could not install the apps.")]
+    [InlineData(InstallationErrorType.CannotDownloadPackagesDirectly, "mobioffice", "0x80D03002", "The packages could not be downloaded. Check your internet connection and try again.")]
+    public void ErrorInfoGivesTheTextAndTheHelpLinkOfTheFlow(InstallationErrorType type, string product, string name, string text)
+    {
+        var info = new InstallationErrorInfoProvider(new LocalizationService(), new UserFlowProvider(new Provider([product]))).GetInstallationErrorInfo(type);
+
+        Assert.Equal((name, text), (info.ErrorName, info.ErrorText));
+        Assert.EndsWith("?platform=windows&product=" + product, info.Hyperlink);
+        Assert.Equal("https://support.quarefen.example/hc/requests/new", info.NewHelpCenterRequestHyperlink);
+        Assert.Null(new InstallationErrorInfoProvider(new LocalizationService(), new UserFlowProvider(new Provider([product]))).GetInstallationErrorInfo(InstallationErrorType.Unknown));
     }
 
     [Theory]

@@ -4,7 +4,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Data;
 using CommonServiceLocator;
-using QuareFen.AppCenter.Installation;
 using QuareFen.AppCenter.Localization;
 using QuareFen.AppCenter.Resources;
 

@@ -1,4 +1,5 @@
 using QuareFen.AppCenter.Analytics;
+using QuareFen.AppCenter.Helpers;
 using QuareFen.AppCenter.Installations;
 using QuareFen.AppCenter.Localization;
 using QuareFen.AppCenter.ProcessManagement;

@@ -1,6 +1,5 @@
 using QuareFen.AppCenter.Installations;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.Extensions.Exceptions;
 using QuareFen.Packages;
 using System;
 using System.Collections.Generic;
@@ -771,7 +770,7 @@ internal class MainWindowViewModel : BindableBase
 
 	private IReadOnlyList<InstallationSourceSnapshot> GetSnapshotsForInstall()
 	{
-		Func<InstallationSourceViewModelBase, bool>? canInstall = null;
+		Func<InstallationSourceViewModelBase, bool> canInstall = _ => false;
 		switch (this.InstallMode)
 		{
 			case InstallMode.MultiInstall:
@@ -782,6 +781,7 @@ internal class MainWindowViewModel : BindableBase
 				break;
 			case InstallMode.SingleInstall:
 			default:
+				// Here no source is picked by the mode; only the selected additional apps below.
 				break;
 		}
 

@@ -1,0 +1,6 @@
+namespace QuareFen.AppCenter;
+
+public interface IInstallationErrorInfoProvider
+{
+    InstallationErrorInfo GetInstallationErrorInfo(InstallationErrorType installationErrorType);
+}

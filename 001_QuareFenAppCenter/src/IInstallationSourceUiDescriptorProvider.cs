@@ -1,0 +1,8 @@
+using QuareFen.AppCenter.Installations;
+
+namespace QuareFen.AppCenter;
+
+public interface IInstallationSourceUiDescriptorProvider
+{
+    InstallationSourceUiDescriptor GetUiGescriptor(InstallationSource installationSource);
+}
