@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using QuareFen.AppCenter.Analytics;
-using QuareFen.InstallerService;
 using QuareFen.Packages;
 using Windows.ApplicationModel;
 using Windows.Management.Deployment;
@@ -76,10 +75,11 @@ namespace QuareFen.AppCenter.Installations
         }
         
         /// <summary>
-        /// Gets the installed version for the specified product.
+        /// Gets the installed version for the specified product. Virtual, as
+        /// IsInstallationSourceInstalled is, so tests can answer where PackageManager does not load.
         /// </summary>
         /// <param name="packageInfo">The product for which to get the installed version.</param>
-        public Version GetInstalledPackageVersion(PackageInfo packageInfo)
+        public virtual Version GetInstalledPackageVersion(PackageInfo packageInfo)
         {
             Package package = this.GetInstalledPackage(packageInfo);
 
@@ -134,7 +134,7 @@ namespace QuareFen.AppCenter.Installations
         /// only produces Bundle and Package sources, so OptionalPackage never reaches the throw
         /// from MultiInstallInternal.
         /// </summary>
-        private bool IsInstallationSourceInstalled(InstallationSource installationSource)
+        protected virtual bool IsInstallationSourceInstalled(InstallationSource installationSource)
         {
             if (installationSource.PackageInfo.PackageType == PackageType.Package)
             {

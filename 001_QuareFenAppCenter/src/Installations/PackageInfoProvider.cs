@@ -1,5 +1,3 @@
-using QuareFen.InstallerService;
-
 namespace QuareFen.AppCenter.Installations
 {
     /// <summary>

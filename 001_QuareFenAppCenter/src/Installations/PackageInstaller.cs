@@ -10,9 +10,7 @@ using Windows.Management.Deployment;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.AppCenter.Link;
 using QuareFen.Packages;
-using QuareFen.PackageUpdater.AppCenter.Windows;
 using QuareFen.PackageUpdater.Service;
-using QuareFen.PackageUpdater.Telemetry;
 using QuareFen.Windows;
 
 namespace QuareFen.AppCenter.Installations

@@ -9,9 +9,7 @@ using Windows.Foundation;
 using Windows.Management.Deployment;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Packages;
-using QuareFen.PackageUpdater.AppCenter.Windows;
 using QuareFen.PackageUpdater.Service;
-using QuareFen.PackageUpdater.Telemetry;
 using QuareFen.Windows;
 
 namespace QuareFen.AppCenter.Installations
