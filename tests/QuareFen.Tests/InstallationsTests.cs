@@ -64,8 +64,12 @@ public sealed class InstallationsTests : IDisposable
     }
 
     [Theory]
+    // Every unit already there: nothing to run, the snapshot is complete.
+    [InlineData("mobidrive", "", "mobidrive", "", "", Status.Completed)]
     // The first failing unit ends the run: the PDF reader after the bundle is not tried.
     [InlineData("mobioffice", "documents,mobipdf", "", "mobioffice", "mobioffice:documents", Status.Error)]
+    // A package child completes before the bundle fails: the snapshot fails, the child reports.
+    [InlineData("mobioffice", "mobipdf", "", "mobioffice", "mobipdf: mobioffice:", Status.Error, "install_success_mobipdf")]
     public async Task InstallResultFollowsTheUnits(string product, string children, string installed, string failing, string calls, Status status, string analytic = null)
     {
         var source = Sources("mobioffice").Single(s => s.InstallConfigurationDataName == product);

@@ -221,13 +221,14 @@ namespace QuareFen.AppCenter.Installations
             }
 
             // Because the status comes from the last attempted source, a failure there hides
-            // earlier successes. Those successes remain in the results list.
+            // earlier successes. Those successes remain in the results list. With every source
+            // already installed nothing was attempted, and the snapshot counts as Completed.
             PackageInstallationResult aggregatedInstallationResult = new PackageInstallationResult(
                 installationSourceSnapshot.PackageInfo,
                 installationSourceSnapshot.Children.Select(x => x.PackageInfo).ToList(),
-                installationResult.InstallationStatus,
-                installationResult.Version,
-                installationResult.Error);
+                installationResult?.InstallationStatus ?? InstallationResultStatus.Completed,
+                installationResult?.Version,
+                installationResult?.Error);
 
             return (aggregatedInstallationResult, installationResults);
         }
@@ -263,8 +264,10 @@ namespace QuareFen.AppCenter.Installations
             // overall status is not Completed.
             if (results.Any(x => x.InstallationStatus == InstallationResultStatus.Completed))
             {
+                // No version when only a package child completed and the snapshot's own package is
+                // still missing: there is no product install to report then.
                 var newVersion = this.GetInstalledPackageVersion(installationSourceSnapshot.PackageInfo);
-                if (installedVersion is null || installedVersion < newVersion)
+                if (newVersion != null && (installedVersion is null || installedVersion < newVersion))
                 {
                     this.analyticsService.SendProductInstallSuccessAnalytic(installationSourceSnapshot, analyticsStopwatch.ElapsedMilliseconds, newVersion.ToString());
                 }
