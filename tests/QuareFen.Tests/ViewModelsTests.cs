@@ -25,20 +25,20 @@ namespace QuareFen.Tests;
 /// </summary>
 public class ViewModelsTests
 {
-    private static readonly InstallationSource Docs = Source("Docs", "ElranexDocs", PackageType.OptionalPackage, "mobidocs-protocol");
-    private static readonly InstallationSource Mail = Source("Mail", "ElranexMail", PackageType.OptionalPackage, "mobimail-protocol");
-    private static readonly InstallationSource Office = Source("Office", "ElranexOffice", PackageType.Bundle, null, Docs, Mail);
-    private static readonly InstallationSource Pdf = Source("Pdf", "ElranexPDF", PackageType.Package, "mobipdf-protocol");
+    private static readonly InstallationSource Docs = Source("Docs", "ElranexDocs", "documents", PackageType.OptionalPackage, "mobidocs-protocol");
+    private static readonly InstallationSource Mail = Source("Mail", "ElranexMail", "mail", PackageType.OptionalPackage, "mobimail-protocol");
+    private static readonly InstallationSource Office = Source("Office", "ElranexOffice", "mobioffice", PackageType.Bundle, null, Docs, Mail);
+    private static readonly InstallationSource Pdf = Source("Pdf", "ElranexPDF", "mobipdf", PackageType.Package, "mobipdf-protocol");
 
     private readonly Manager manager = new();
     private readonly IAnalyticsService analyticsService = Recorder.Create<IAnalyticsService>(out _);
     private readonly Runner runner = new();
     private readonly IDispatcher dispatcher = Recorder.Create<IDispatcher>(out _);
     private readonly IPackageWatcher watcher = Recorder.Create<IPackageWatcher>(out _);
-    private readonly IPrioritizedInstallationsProvider prioritized = Recorder.Create<IPrioritizedInstallationsProvider>(out _);
+    private readonly IPrioritizedInstallationsProvider prioritized = new PrioritizedInstallationsProvider(new NullLogger(), new DataProvider());
 
-    private static InstallationSource Source(string id, string name, PackageType type, string protocol, params InstallationSource[] children) =>
-        new(new PackageInfo(id, id, "pub", type), name, protocol, protocol?.Replace("-protocol", "-servicehost-protocol"), id.ToLowerInvariant(), null, children);
+    private static InstallationSource Source(string id, string name, string dataName, PackageType type, string protocol, params InstallationSource[] children) =>
+        new(new PackageInfo(id, id, "pub", type), name, protocol, protocol?.Replace("-protocol", "-servicehost-protocol"), dataName, null, children);
 
     private InstallationSourceViewModelBase Create(InstallationSource source, InstallationSourceViewModelBase parent) =>
         source.Children.Count > 0
@@ -102,8 +102,8 @@ public class ViewModelsTests
     public void SingleInstallContinueInstallsTheSelectedAdditionalApps()
     {
         var vm = new MainWindowViewModel(new NullLogger(), manager, Create, dispatcher, analyticsService, Recorder.Create<IActionQueue>(out _), watcher, MsTelemetry.Instance, runner,
-            new Config(), Recorder.Create<IAutoInstallationsProvider>(out _), Recorder.Create<IInstallationErrorTypeProvider>(out _), Recorder.Create<IImageProvider>(out _),
-            new UserFlowProvider(new DataProvider()), s => Recorder.Create<IInstallationProgressAccumulator>(out _), v => new AdditionalInstallationSourceViewModel(v, new InstallationSourceUiDescriptorProvider(new LocalizationService())));
+            new Config(), new AutoInstallationsProvider(new Config(), new DataProvider()), Recorder.Create<IInstallationErrorTypeProvider>(out _), Recorder.Create<IImageProvider>(out _),
+            new UserFlowProvider(new DataProvider()), s => new InstallationProgressAccumulator(s), v => new AdditionalInstallationSourceViewModel(v, new InstallationSourceUiDescriptorProvider(new LocalizationService())));
         manager.Sources = [Office, Pdf];
         vm.Initialize();
         Assert.Equal((InstallMode.SingleInstall, UserFlow.ElranexOffice, 2), (vm.InstallMode, vm.UserFlow, vm.AdditionalInstallationSources.Count));

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using QuareFen.AppCenter.Analytics;
-using QuareFen.InstallerService;
 using QuareFen.Packages;
 using Windows.ApplicationModel;
 using Windows.Management.Deployment;
@@ -76,10 +75,11 @@ namespace QuareFen.AppCenter.Installations
         }
         
         /// <summary>
-        /// Gets the installed version for the specified product.
+        /// Gets the installed version for the specified product. Virtual, as
+        /// IsInstallationSourceInstalled is, so tests can answer where PackageManager does not load.
         /// </summary>
         /// <param name="packageInfo">The product for which to get the installed version.</param>
-        public Version GetInstalledPackageVersion(PackageInfo packageInfo)
+        public virtual Version GetInstalledPackageVersion(PackageInfo packageInfo)
         {
             Package package = this.GetInstalledPackage(packageInfo);
 
@@ -134,7 +134,7 @@ namespace QuareFen.AppCenter.Installations
         /// only produces Bundle and Package sources, so OptionalPackage never reaches the throw
         /// from MultiInstallInternal.
         /// </summary>
-        private bool IsInstallationSourceInstalled(InstallationSource installationSource)
+        protected virtual bool IsInstallationSourceInstalled(InstallationSource installationSource)
         {
             if (installationSource.PackageInfo.PackageType == PackageType.Package)
             {
@@ -221,13 +221,14 @@ namespace QuareFen.AppCenter.Installations
             }
 
             // Because the status comes from the last attempted source, a failure there hides
-            // earlier successes. Those successes remain in the results list.
+            // earlier successes. Those successes remain in the results list. With every source
+            // already installed nothing was attempted, and the snapshot counts as Completed.
             PackageInstallationResult aggregatedInstallationResult = new PackageInstallationResult(
                 installationSourceSnapshot.PackageInfo,
                 installationSourceSnapshot.Children.Select(x => x.PackageInfo).ToList(),
-                installationResult.InstallationStatus,
-                installationResult.Version,
-                installationResult.Error);
+                installationResult?.InstallationStatus ?? InstallationResultStatus.Completed,
+                installationResult?.Version,
+                installationResult?.Error);
 
             return (aggregatedInstallationResult, installationResults);
         }
@@ -263,8 +264,10 @@ namespace QuareFen.AppCenter.Installations
             // overall status is not Completed.
             if (results.Any(x => x.InstallationStatus == InstallationResultStatus.Completed))
             {
+                // No version when only a package child completed and the snapshot's own package is
+                // still missing: there is no product install to report then.
                 var newVersion = this.GetInstalledPackageVersion(installationSourceSnapshot.PackageInfo);
-                if (installedVersion is null || installedVersion < newVersion)
+                if (newVersion != null && (installedVersion is null || installedVersion < newVersion))
                 {
                     this.analyticsService.SendProductInstallSuccessAnalytic(installationSourceSnapshot, analyticsStopwatch.ElapsedMilliseconds, newVersion.ToString());
                 }
