@@ -8,6 +8,7 @@ namespace QuareFen.AppCenter
     using QuareFen.Configuration;
     using QuareFen.Constants;
     using QuareFen.Core.Contracts.Interfaces;
+    using QuareFen.Logging;
     using QuareFen.Telemetry;
     using QuareFen.Telemetry.SentryIO;
     using QuareFen.Windows;
@@ -45,6 +46,7 @@ namespace QuareFen.AppCenter
             // The logger is created before the telemetry runtime because
             // InitializeTelemetryRuntime passes this.logger on.
             this.logger = loggerFactory();
+            LoggersRegistry.Register(this.logger);
             this.telemetryRuntime = this.InitializeTelemetryRuntime();
             this.telemetry = telemetryFactory();
             this.actionQueue = actionQueue;

@@ -1,6 +1,7 @@
 namespace QuareFen.AppCenter
 {
     using QuareFen.Core.Contracts.Interfaces;
+    using QuareFen.Extensions.Exceptions;
     using QuareFen.Telemetry;
     using QuareFen.Windows;
     using Microsoft.Win32;

@@ -15,7 +15,6 @@ using QuareFen.AppCenter.Payload;
 using QuareFen.AppCenter.ProcessManagement;
 using QuareFen.AppCenter.ViewModels;
 using QuareFen.PackageUpdater.Service;
-using QuareFen.AppCenter.AutoItemsManagement;
 using QuareFen.Configuration.Installer;
 using QuareFen.Data;
 using QuareFen.Packages;
@@ -23,18 +22,15 @@ using QuareFen.Windows;
 using QuareFen.Windows.Diagnostics;
 using QuareFen.Windows.Threading;
 using QuareFen.Logging;
-using QuareFen.AppCenter.Analytics.Configuration;
 using Quarefen.GA4Analytics;
 using QuareFen.Constants;
 using QuareFen.Diagnostics;
 using QuareFen.Constants.Analytics;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.AppCenter.Analytics.JsonItems;
 using QuareFen.Platform;
 using System.IO;
 using QuareFen.Telemetry;
 
-[ExcludeFromCodeCoverage]
 partial class Composition
 {
     /// <summary>
@@ -42,7 +38,7 @@ partial class Composition
     /// are the objects the application resolves directly from the composition.
     /// </summary>
     void Setup() =>
-        DI.Setup(nameof(Composition))
+        DI.Setup(nameof(Composition), CompositionKind.Internal)
             .Bind<Bootstrapper>()
             .As(Lifetime.Singleton)
             .To<Bootstrapper>()

@@ -5,16 +5,15 @@ namespace QuareFen.AppCenter.DIConfig
     using System.Runtime.CompilerServices;
     using System.Threading;
     using System.Threading.Channels;
-    using AppCenterLink;
     using QuareFen.AppCenter;
     using QuareFen.AppCenter.Analytics;
     using QuareFen.AppCenter.Configuration;
     using QuareFen.AppCenter.Installations;
-    using QuareFen.AppCenter.Installer;
     using QuareFen.AppCenter.IO;
     using QuareFen.AppCenter.Link;
     using QuareFen.AppCenter.Localization;
     using QuareFen.AppCenter.Payload;
+    using QuareFen.AppCenter.ProcessManagement;
     using QuareFen.AppCenter.ViewModels;
     using QuareFen.Configuration;
     using QuareFen.Configuration.Installer;
@@ -22,9 +21,12 @@ namespace QuareFen.AppCenter.DIConfig
     using QuareFen.Constants.Analytics;
     using QuareFen.Core.Contracts.Interfaces;
     using QuareFen.Logging;
+    using QuareFen.Packages;
+    using QuareFen.PackageUpdater.Service;
     using QuareFen.Telemetry;
     using QuareFen.Windows;
     using Pure.DI;
+    using Quarefen.GA4Analytics;
 
     internal partial class Composition: IDisposable
     {
@@ -56,15 +58,15 @@ namespace QuareFen.AppCenter.DIConfig
                 _disposablesM06D02di = new object[6];
                 // Every singleton field is cleared inside the lock, including ones only reachable
                 // through other singletons, so no cached object survives Dispose.
-                _singletonUserFlowProviderM06D02di97 = default(IUserFlowProvider)!;
-                _singletonInstallConfigurationDataProviderM06D02di67 = default(IInstallConfigurationDataProvider?);
+                _singletonUserFlowProviderM06D02di97 = default(UserFlowProvider?);
+                _singletonInstallConfigurationDataProviderM06D02di67 = default(QuareFen.AppCenter.Configuration.InstallConfigurationDataProvider?);
                 _singletonInstallConfigurationManagerM06D02di55 = default(InstallConfigurationManager?);
                 _singletonQuareFenLoggerAdapterM06D02di31 = default(QuareFenLoggerAdapter?);
                 _singletonFileInstallConfigurationDataSourceM06D02di52 = default(FileInstallConfigurationDataSource?);
                 _singletonPayloadInstallConfigurationDataSourceM06D02di83 = default(PayloadInstallConfigurationDataSource?);
                 _singletonFileInstallConfigurationDataStoreM06D02di53 = default(FileInstallConfigurationDataStore?);
                 _singletonDefaultInstallConfigurationDataGeneratorM06D02di54 = default(DefaultInstallConfigurationDataGenerator?);
-                _singletonDefaultProductModulesPairM06D02di56 = default(IProductModulesPair?);
+                _singletonDefaultProductModulesPairM06D02di56 = default(QuareFen.Constants.DefaultProductModulesPair?);
                 _singletonMicrosoftLoggerImplM06D02di30 = default(MicrosoftLoggerImpl?);
                 _singletonITestConfigurationM06D02di47 = default(ITestConfiguration?);
                 _singletonAppCenterLoggerFactoryM06D02di29 = default(AppCenterLoggerFactory?);
@@ -75,11 +77,11 @@ namespace QuareFen.AppCenter.DIConfig
                 _singletonFallbackPayloadReaderM06D02di82 = default(FallbackPayloadReader?);
                 _singletonSignaturePayloadReaderM06D02di80 = default(SignaturePayloadReader?);
                 _singletonExePayloadReaderM06D02di81 = default(ExePayloadReader?);
-                _singletonInstallationErrorInfoProviderM06D02di96 = default(IInstallationErrorInfoProvider)!;
-                _singletonLocalizationServiceM06D02di38 = default(ILocalizationService?);
-                _singletonAppVersionProviderM06D02di78 = default(IAppVersionProvider)!;
-                _singletonAppResourcesProviderM06D02di77 = default(IAppResourcesProvider?);
-                _singletonAutoInstallationsProviderM06D02di71 = default(IAutoInstallationsProvider?);
+                _singletonInstallationErrorInfoProviderM06D02di96 = default(InstallationErrorInfoProvider?);
+                _singletonLocalizationServiceM06D02di38 = default(QuareFen.AppCenter.Localization.LocalizationService?);
+                _singletonAppVersionProviderM06D02di78 = default(AppVersionProvider?);
+                _singletonAppResourcesProviderM06D02di77 = default(AppResourcesProvider?);
+                _singletonAutoInstallationsProviderM06D02di71 = default(QuareFen.AppCenter.Installations.AutoInstallationsProvider?);
                 _singletonConfigurationManagerM06D02di59 = default(ConfigurationManager?);
                 _singletonConfigurationManagerM06D02di58 = default(ConfigurationManager?);
                 _singletonAnalyticsClientM06D02di65 = default(AnalyticsClient?);
@@ -87,33 +89,33 @@ namespace QuareFen.AppCenter.DIConfig
                 _singletonNicknamesToGAConfigurationConverterM06D02di61 = default(NicknamesToGAConfigurationConverter?);
                 _singletonAnalyticStreamToNicknamesConverterM06D02di62 = default(AnalyticStreamToNicknamesConverter?);
                 _singletonEnvironmentContextM06D02di48 = default(EnvironmentContext?);
-                _singletonDefaultAnalyticsConfigurationM06D02di57 = default(IAnalyticsConfiguration?);
+                _singletonDefaultAnalyticsConfigurationM06D02di57 = default(QuareFen.Constants.Analytics.DefaultAnalyticsConfiguration?);
                 _singletonUIApplicationActivationM06D02di63 = default(UIApplicationActivation?);
                 _singletonMainWindowViewModelM06D02di39 = default(MainWindowViewModel?);
                 _singletonInstallationsManagerM06D02di33 = default(InstallationsManager?);
-                _singletonFuncM06D02di42 = default(Func<InstalledProductVersionData[]>?);
+                _singletonFuncM06D02di42 = default(System.Func<QuareFen.AppCenter.Installations.InstallationSource, QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase, QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase>?);
                 _singletonAnalyticsServiceM06D02di68 = default(AnalyticsService?);
                 _singletonActionQueueM06D02di36 = default(ActionQueue?);
                 _singletonPackageWatcherM06D02di69 = default(PackageWatcher?);
                 _singletonExecutableRunnerM06D02di34 = default(ExecutableRunner?);
-                _singletonInstallationErrorTypeProviderM06D02di79 = default(IInstallationErrorTypeProvider)!;
-                _singletonImageProviderM06D02di95 = default(IImageProvider)!;
-                _singletonFuncM06D02di98 = default(Func<MediaSourceUiDescriptor, Channel<MediaSourceUiDescriptor>, Channel<InstallationSourceUiDescriptor>>?);
-                _singletonFuncM06D02di100 = default(Func<MediaSourceUiDescriptor, Channel<MediaSourceUiDescriptor>, Channel<MediaSourceUiDescriptor>>?);
+                _singletonInstallationErrorTypeProviderM06D02di79 = default(QuareFen.AppCenter.Installations.InstallationErrorTypeProvider?);
+                _singletonImageProviderM06D02di95 = default(ImageProvider?);
+                _singletonFuncM06D02di98 = default(System.Func<System.Collections.Generic.IReadOnlyList<QuareFen.AppCenter.Installations.InstallationSource>, QuareFen.AppCenter.Installations.IInstallationProgressAccumulator>?);
+                _singletonFuncM06D02di100 = default(System.Func<QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase, QuareFen.AppCenter.ViewModels.AdditionalInstallationSourceViewModel>?);
                 _singletonInstallationSourceUiDescriptorProviderM06D02di91 = default(InstallationSourceUiDescriptorProvider?);
                 _singletonImageDownloaderM06D02di94 = default(ImageDownloader?);
                 _singletonImageUrisProviderM06D02di93 = default(ImageUrisProvider?);
                 _singletonSideLoadingPolicyCheckerM06D02di92 = default(SideLoadingPolicyChecker?);
                 _singletonAnalyticsClientM06D02di66 = default(AnalyticsClient?);
-                _singletonFuncM06D02di41 = default(Func<IProgress<IInstallationSource>?, CancellationTokenSource?>)!;
-                _singletonFuncM06D02di40 = default(Func<CancellationTokenSource>)!;
+                _singletonFuncM06D02di41 = default(System.Func<QuareFen.AppCenter.Installations.InstallationSource, QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase, QuareFen.AppCenter.ViewModels.GroupInstallationSourceViewModel>?);
+                _singletonFuncM06D02di40 = default(System.Func<QuareFen.AppCenter.Installations.InstallationSource, QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase, QuareFen.AppCenter.ViewModels.InstallationSourceViewModel>?);
                 _singletonPrioritizedInstallationsProviderM06D02di37 = default(PrioritizedInstallationsProvider?);
                 _singletonInstallationSourcesProviderM06D02di35 = default(InstallationSourcesProvider?);
                 _singletonPackageInstallerM06D02di74 = default(PackageInstaller?);
                 _singletonInstallationSourcesBuilderM06D02di99 = default(InstallationSourcesBuilder?);
                 _singletonPackageDependenciesProviderM06D02di72 = default(PackageDependenciesProvider?);
                 _singletonAppInstallerDownloaderM06D02di50 = default(AppInstallerDownloader?);
-                _singletonUpdateUriProviderM06D02di49 = default(IUpdateUriProvider?);
+                _singletonUpdateUriProviderM06D02di49 = default(QuareFen.Windows.UpdateUriProvider?);
                 _singletonExternalPackageInstallationManagerM06D02di87 = default(ExternalPackageInstallationManager?);
                 _singletonExternalPackageInstallationDetectorM06D02di86 = default(ExternalPackageInstallationDetector?);
                 _singletonExternalPackageInstallerM06D02di88 = default(ExternalPackageInstaller?);
@@ -121,7 +123,7 @@ namespace QuareFen.AppCenter.DIConfig
                 _singletonWebView2InstallerM06D02di90 = default(WebView2Installer?);
                 _singletonWebView2InstallationDetectorM06D02di85 = default(WebView2InstallationDetector?);
                 _singletonUpdateChannelTypeProviderM06D02di51 = default(UpdateChannelTypeProvider?);
-                _singletonProductionPackageInfoProviderM06D02di76 = default(IPackageInfoProvider)!;
+                _singletonProductionPackageInfoProviderM06D02di76 = default(QuareFen.AppCenter.Installations.ProductionPackageInfoProvider?);
                 _singletonBootstrapperM06D02di26 = default(Bootstrapper)!;
                 _singletonConfigurationManagerM06D02di60 = default(ConfigurationManager?);
                 _singletonFileWriteLockFactoryM06D02di70 = default(FileWriteLockFactory?);
@@ -175,19 +177,19 @@ namespace QuareFen.AppCenter.DIConfig
             ResolverM06D02di<IUserFlowProvider>.Value = new ResolverM06D02di_0010();
             // The table is built from eleven pairs, one per resolver assigned above, and also
             // reports the bucket size it chose through the out parameter.
-            _bucketsM06D02di = Pure.DI.Buckets<System.Type, IResolver<Composition, object?>>.Create(22, out _bucketSizeM06D02di, new []
+            _bucketsM06D02di = Pure.DI.Buckets<IResolver<Composition, object?>>.Create(22, out _bucketSizeM06D02di, new []
             {
-                new Pair<System.Type, IResolver<Composition, object?>>(typeof (Bootstrapper), ResolverM06D02di<Bootstrapper>.Value!),
-                new Pair<System.Type, IResolver<Composition, object?>>(typeof (QuareFen.Core.Contracts.Interfaces.ILogger), ResolverM06D02di<QuareFen.Core.Contracts.Interfaces.ILogger>.Value!),
-                new Pair<System.Type, IResolver<Composition, object?>>(typeof (ITelemetry), ResolverM06D02di<ITelemetry>.Value!),
-                new Pair<System.Type, IResolver<Composition, object?>>(typeof (QuareFen.AppCenter.Localization.ILocalizationService), ResolverM06D02di<QuareFen.AppCenter.Localization.ILocalizationService>.Value!),
-                new Pair<System.Type, IResolver<Composition, object?>>(typeof (MainWindowViewModel), ResolverM06D02di<MainWindowViewModel>.Value!),
-                new Pair<System.Type, IResolver<Composition, object?>>(typeof (QuareFen.AppCenter.Analytics.AnalyticsClient), ResolverM06D02di<QuareFen.AppCenter.Analytics.AnalyticsClient>.Value!),
-                new Pair<System.Type, IResolver<Composition, object?>>(typeof (IAutoInstallationsProvider), ResolverM06D02di<IAutoInstallationsProvider>.Value!),
-                new Pair<System.Type, IResolver<Composition, object?>>(typeof (IAppResourcesProvider), ResolverM06D02di<IAppResourcesProvider>.Value!),
-                new Pair<System.Type, IResolver<Composition, object?>>(typeof (IAppVersionProvider), ResolverM06D02di<IAppVersionProvider>.Value!),
-                new Pair<System.Type, IResolver<Composition, object?>>(typeof (IInstallationErrorInfoProvider), ResolverM06D02di<IInstallationErrorInfoProvider>.Value!),
-                new Pair<System.Type, IResolver<Composition, object?>>(typeof (IUserFlowProvider), ResolverM06D02di<IUserFlowProvider>.Value!)
+                new Pair<IResolver<Composition, object?>>(typeof (Bootstrapper), ResolverM06D02di<Bootstrapper>.Value!),
+                new Pair<IResolver<Composition, object?>>(typeof (QuareFen.Core.Contracts.Interfaces.ILogger), ResolverM06D02di<QuareFen.Core.Contracts.Interfaces.ILogger>.Value!),
+                new Pair<IResolver<Composition, object?>>(typeof (ITelemetry), ResolverM06D02di<ITelemetry>.Value!),
+                new Pair<IResolver<Composition, object?>>(typeof (QuareFen.AppCenter.Localization.ILocalizationService), ResolverM06D02di<QuareFen.AppCenter.Localization.ILocalizationService>.Value!),
+                new Pair<IResolver<Composition, object?>>(typeof (MainWindowViewModel), ResolverM06D02di<MainWindowViewModel>.Value!),
+                new Pair<IResolver<Composition, object?>>(typeof (QuareFen.AppCenter.Analytics.AnalyticsClient), ResolverM06D02di<QuareFen.AppCenter.Analytics.AnalyticsClient>.Value!),
+                new Pair<IResolver<Composition, object?>>(typeof (IAutoInstallationsProvider), ResolverM06D02di<IAutoInstallationsProvider>.Value!),
+                new Pair<IResolver<Composition, object?>>(typeof (IAppResourcesProvider), ResolverM06D02di<IAppResourcesProvider>.Value!),
+                new Pair<IResolver<Composition, object?>>(typeof (IAppVersionProvider), ResolverM06D02di<IAppVersionProvider>.Value!),
+                new Pair<IResolver<Composition, object?>>(typeof (IInstallationErrorInfoProvider), ResolverM06D02di<IInstallationErrorInfoProvider>.Value!),
+                new Pair<IResolver<Composition, object?>>(typeof (IUserFlowProvider), ResolverM06D02di<IUserFlowProvider>.Value!)
             });
         }
 
@@ -258,7 +260,7 @@ namespace QuareFen.AppCenter.DIConfig
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private QuareFen.Core.Contracts.Interfaces.ILogger CreateILoggerM06D02di()
         {
-            EnsureQuareFenLoggerAdapterInitializedM06D02di();
+            yc();
             return _rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31!;
         }
         

@@ -1,94 +1,20 @@
 // ReSharper disable RedundantUsingDirective
-using QuareFen.Configuration.Interfaces;
 using System.Runtime.CompilerServices;
 using System;
-using QuareFen.Telemetry.Interfaces;
-using QuareFen.MSAnalytics.Interfaces;
-using QuareFen.Activations.Interfaces;
-using QuareFen.Activations;
-using QuareFen.AppCenter.Activation;
 using QuareFen.AppCenter.Analytics;
 using QuareFen.AppCenter.Configuration;
-using QuareFen.AppCenter.Downloads;
-using QuareFen.AppCenter.Guids;
 using QuareFen.AppCenter.Installations;
-using QuareFen.AppCenter.Installations.Interfaces;
-using QuareFen.AppCenter.Installer;
 using QuareFen.AppCenter.ProcessManagement;
-using QuareFen.AppCenter.ProcessManagement.Interfaces;
-using QuareFen.AppCenter.Sources;
-using QuareFen.AppCenter.Transfers;
-using QuareFen.AppCenter.Transfers.Interfaces;
-using QuareFen.AppCenter.UI.Interfaces;
-using QuareFen.AppCenter.Update;
 using QuareFen.AppCenter.ViewModels;
 using QuareFen.Configuration;
-using QuareFen.Configuration.Ads;
-using QuareFen.Configuration.Ads.Interfaces;
 using QuareFen.Configuration.Installer;
 using QuareFen.Core.Contracts.Interfaces;
-using QuareFen.Core.Contracts.Interfaces.Mock;
-using QuareFen.Core.Contracts.Network;
-using QuareFen.Core.Contracts.Threading;
-using QuareFen.Core.DataSources;
-using QuareFen.Core.Exceptions;
-using QuareFen.Core.FormsNavigation;
-using QuareFen.Core.Logging;
-using QuareFen.Data.DataProviders;
-using QuareFen.Data.DataProviders.Interfaces;
-using QuareFen.Data.DataUpdaters;
-using QuareFen.Data.DataUpdaters.Interfaces;
-using QuareFen.Deployment;
-using QuareFen.Deployment.Interfaces;
-using QuareFen.FeedbackAnalytics;
-using QuareFen.FeedbackAnalytics.Impl;
-using QuareFen.FeedbackAnalytics.Interfaces;
-using QuareFen.FileDownloader;
-using QuareFen.FileDownloader.Interfaces;
-using QuareFen.FutureBytes.FontSupplyDetector.Interfaces.DependencyContracts;
-using QuareFen.GA4Analytics;
-using QuareFen.Holders;
-using QuareFen.Installations;
 using QuareFen.Logging;
-using QuareFen.Logging.Interfaces;
-using QuareFen.Messaging;
-using QuareFen.Messaging.Interfaces;
-using QuareFen.MSAnalytics;
-using QuareFen.ObjectBuilder.Composition;
 using QuareFen.Packages;
-using QuareFen.Packages.Interfaces;
 using QuareFen.Platform;
-using QuareFen.Platform.Interfaces;
-using QuareFen.Process;
-using QuareFen.ProcessManagement.LoggerConfiguration;
-using QuareFen.ProcessManagement.Shell;
-using QuareFen.ProcessManagement.Shell.Interfaces;
-using QuareFen.ProcessProvider.Interfaces;
-using QuareFen.ProcessServices;
-using QuareFen.Processes;
-using QuareFen.Processes.Interfaces;
-using QuareFen.ProductConfigurations;
-using QuareFen.ProductSource;
-using QuareFen.ProductSource.Interfaces;
-using QuareFen.Products.Interfaces;
-using QuareFen.Tool.Interfaces;
-using QuareFen.Tools;
-using QuareFen.Tools.Contracts;
-using QuareFen.Tools.InApp;
-using QuareFen.UI.UIServices;
-using QuareFen.UI.UIServices.Interfaces;
-using QuareFen.WebServices;
-using QuareFen.WebServices.Interfaces;
 using QuareFen.Windows;
 using QuareFen.Windows.Threading;
-using QuareFen.UI.UIServices.TestSupport;
-using QuareFen.AppCenter.HardwareDetection;
 using QuareFen.AppCenter.Localization;
-using QuareFen.AppCenter.Mock.Tools;
-using QuareFen.AppCenter.UI;
-using QuareFen.AppCenter.ProductDiscovery;
-using QuareFen.Products;
-using QuareFen.AppCenter.Feedback;
 using QuareFen.AppCenter.DIConfig;
 using System.Diagnostics.CodeAnalysis;
 // ReSharper restore RedundantUsingDirective
@@ -121,7 +47,7 @@ namespace QuareFen.AppCenter.DIConfig {
                 // The logger adapter is created here if missing, wrapping the logger
                 // implementation resolved first.
                 if (this._rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 is null) {
-                    this.ResolveUnityMicrosoftLoggerImplM06D02di();
+                    this.EnsureMicrosoftLoggerImplInitializedM06D02di();
                     global::QuareFen.Logging.MicrosoftLoggerImpl loggerImpl = this._rootM06D02di._singletonMicrosoftLoggerImplM06D02di30;
                     this._rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 = new global::QuareFen.Logging.QuareFenLoggerAdapter(loggerImpl);
                 }
@@ -133,7 +59,7 @@ namespace QuareFen.AppCenter.DIConfig {
                 unityIApplicationActivation = this._rootM06D02di._singletonUIApplicationActivationM06D02di63;
                 // The folder name is chosen from the deployment type, so side-loaded and desktop
                 // installs each use their own folder name for the telemetry cache.
-                unityApplicationFolderName = global::QuareFen.ObnoVel.AppData.MsAppDataPathProvider.GetQuareFenFolderName(unityDeploymentContext.DeploymentType);
+                unityApplicationFolderName = global::QuareFen.Windows.MsAppDataPathProvider.GetQuareFenFolderName(unityDeploymentContext.DeploymentType);
                 if (unityDeploymentContext.DeploymentType == global::QuareFen.Platform.DeploymentType.SideLoading) {
                     // Side-loaded packages take their base path from the package's local cache
                     // folder, with a "Local" subfolder added.
@@ -163,12 +89,12 @@ namespace QuareFen.AppCenter.DIConfig {
         private void ResolveUnityAnalyticsClientM06D02di() {
             if (this._rootM06D02di._singletonAnalyticsClientM06D02di65 is null) {
                 if (this._rootM06D02di._singletonAppVersionProviderM06D02di78 is null) {
-                    this._rootM06D02di._singletonAppVersionProviderM06D02di78 = new global::QuareFen.AppCenter.DIConfig.AppVersionProvider();
+                    this._rootM06D02di._singletonAppVersionProviderM06D02di78 = new global::QuareFen.AppCenter.AppVersionProvider();
                 }
                 // Both converter resolves are called for their side effect of filling the fields
                 // passed to the constructor below.
-                this.ResolveUnityAnalyticsStreamToNicknamesConverterM06D02di();
-                this.ResolveUnityNicknamesToGAConfigurationConverterM06D02di();
+                this.xu();
+                this.xw();
                 if (this._rootM06D02di._singletonInstallConfigurationDataProviderM06D02di67 is null) {
                     // The manager is wrapped in a delegate, so the install configuration manager
                     // is only resolved when the provider invokes it, not when the provider is
@@ -178,7 +104,7 @@ namespace QuareFen.AppCenter.DIConfig {
                 }
                 // The deployment context must exist before the GA4 implementation derives its
                 // cache path from it.
-                this.ResolveUnityDeploymentContextM06D02di();
+                this.EnsureITestConfigurationInitializedM06D02di();
                 this.ResolveUnityGA4AnalyticsAsyncImplM06D02di();
                 // The test configuration is read straight from its field and is not resolved in
                 // this method, so it has to be set already when the client is built.
@@ -194,7 +120,7 @@ namespace QuareFen.AppCenter.DIConfig {
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private global::QuareFen.Configuration.Installer.IInstallConfigurationManager GetInstallConfigurationManagerM06D02di() {
-            this.ResolveUnityInstallConfigurationManagerM06D02di();
+            this.xn();
             global::QuareFen.Configuration.Installer.IInstallConfigurationManager manager = this._rootM06D02di._singletonInstallConfigurationManagerM06D02di55;
             return manager;
         }
@@ -211,7 +137,7 @@ namespace QuareFen.AppCenter.DIConfig {
                     global::System.Func<global::QuareFen.Configuration.Installer.IInstallConfigurationManager> managerFactory = new global::System.Func<global::QuareFen.Configuration.Installer.IInstallConfigurationManager>(this.GetInstallConfigurationManager2M06D02di);
                     this._rootM06D02di._singletonInstallConfigurationDataProviderM06D02di67 = new QuareFen.AppCenter.Configuration.InstallConfigurationDataProvider(managerFactory);
                 }
-                this.ResolveUnityConfigurationManagerM06D02di();
+                this.xq();
                 // This field holds the same instance as the analytics client singleton; resolving
                 // the client fills field 65 first and the alias is copied from it.
                 if (this._rootM06D02di._singletonAnalyticsClientM06D02di66 is null) {
@@ -223,7 +149,7 @@ namespace QuareFen.AppCenter.DIConfig {
                     this._rootM06D02di._disposablesM06D02di[this._rootM06D02di._disposeIndexM06D02di++] = this._rootM06D02di._singletonAnalyticsClientM06D02di66;
                 }
                 if (this._rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 is null) {
-                    this.ResolveUnityMicrosoftLoggerImplM06D02di();
+                    this.EnsureMicrosoftLoggerImplInitializedM06D02di();
                     global::QuareFen.Logging.MicrosoftLoggerImpl loggerImpl = this._rootM06D02di._singletonMicrosoftLoggerImplM06D02di30;
                     this._rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 = new global::QuareFen.Logging.QuareFenLoggerAdapter(loggerImpl);
                 }
@@ -238,7 +164,7 @@ namespace QuareFen.AppCenter.DIConfig {
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private global::QuareFen.Configuration.Installer.IInstallConfigurationManager GetInstallConfigurationManager2M06D02di() {
-            this.ResolveUnityInstallConfigurationManagerM06D02di();
+            this.xn();
             global::QuareFen.Configuration.Installer.IInstallConfigurationManager manager = this._rootM06D02di._singletonInstallConfigurationManagerM06D02di55;
             return manager;
         }
@@ -247,9 +173,9 @@ namespace QuareFen.AppCenter.DIConfig {
             if (this._rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 is null) {
                 // The field is checked once outside the lock and again inside it, so threads
                 // racing past the first check still create only one adapter.
-                lock (global::QuareFen.AppCenter.DIConfig.Composition._lockM06D02di) {
+                lock (this._lockM06D02di) {
                     if (this._rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 is null) {
-                        this.ResolveUnityMicrosoftLoggerImplM06D02di();
+                        this.EnsureMicrosoftLoggerImplInitializedM06D02di();
                         global::QuareFen.Logging.MicrosoftLoggerImpl loggerImpl = this._rootM06D02di._singletonMicrosoftLoggerImplM06D02di30;
                         this._rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 = new global::QuareFen.Logging.QuareFenLoggerAdapter(loggerImpl);
                     }
@@ -283,11 +209,11 @@ namespace QuareFen.AppCenter.DIConfig {
         private void ResolveUnityMicrosoftLoggerImpl2M06D02di() {
             if (this._rootM06D02di._singletonMicrosoftLoggerImplM06D02di30 is null) {
                 if (this._rootM06D02di._singletonAppCenterLoggerFactoryM06D02di29 is null) {
-                    this._rootM06D02di._singletonAppCenterLoggerFactoryM06D02di29 = new global::QuareFen.AppCenter.DIConfig.AppCenterLoggerFactory();
+                    this._rootM06D02di._singletonAppCenterLoggerFactoryM06D02di29 = new global::QuareFen.AppCenter.AppCenterLoggerFactory();
                 }
                 this.ResolveUnityTestConfigurationM06D02di();
                 global::QuareFen.Configuration.ITestConfiguration testConfiguration = this._rootM06D02di._singletonITestConfigurationM06D02di47;
-                global::QuareFen.AppCenter.DIConfig.IAppCenterLoggerFactory unityIAppCenterLoggerFactory = this._rootM06D02di._singletonAppCenterLoggerFactoryM06D02di29;
+                global::QuareFen.AppCenter.IAppCenterLoggerFactory unityIAppCenterLoggerFactory = this._rootM06D02di._singletonAppCenterLoggerFactoryM06D02di29;
                 this._rootM06D02di._singletonMicrosoftLoggerImplM06D02di30 = unityIAppCenterLoggerFactory.CreateLogger(testConfiguration);
                 // The logger is registered for disposal as soon as it is created, in the order the
                 // disposal slots are filled.
@@ -300,7 +226,7 @@ namespace QuareFen.AppCenter.DIConfig {
         /// </summary>
         private global::QuareFen.AppCenter.ViewModels.AdditionalInstallationSourceViewModel CreateAdditionalInstallationSourceViewModelM06D02di(global::QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase installationSourceViewModelBase) {
             this.ResolveUnityInstallationSourceUiDescriptorProviderImplM06D02di();
-            QuareFen.AppCenter.UI.IInstallationSourceUiDescriptorProvider uiDescriptorProvider = this._rootM06D02di._singletonInstallationSourceUiDescriptorProviderM06D02di91;
+            QuareFen.AppCenter.IInstallationSourceUiDescriptorProvider uiDescriptorProvider = this._rootM06D02di._singletonInstallationSourceUiDescriptorProviderM06D02di91;
             return new global::QuareFen.AppCenter.ViewModels.AdditionalInstallationSourceViewModel(installationSourceViewModelBase, uiDescriptorProvider);
         }
         /// <summary>
@@ -309,7 +235,7 @@ namespace QuareFen.AppCenter.DIConfig {
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private global::QuareFen.Configuration.Installer.IInstallConfigurationManager GetInstallConfigurationManager3M06D02di() {
-            this.ResolveUnityInstallConfigurationManager2M06D02di();
+            this.xn();
             global::QuareFen.Configuration.Installer.IInstallConfigurationManager manager = this._rootM06D02di._singletonInstallConfigurationManagerM06D02di55;
             return manager;
         }
@@ -326,38 +252,38 @@ namespace QuareFen.AppCenter.DIConfig {
                 if (this._rootM06D02di._singletonFuncM06D02di41 is null) {
                     // The recheck inside the static lock keeps concurrent first calls from storing
                     // two different delegates.
-                    lock (global::QuareFen.AppCenter.DIConfig.Composition._lockM06D02di) {
+                    lock (this._lockM06D02di) {
                         if (this._rootM06D02di._singletonFuncM06D02di41 is null) {
                             // The factory delegate is built once, cached in the root and reused
                             // for every group. Each call still creates a new view model.
                             this._rootM06D02di._singletonFuncM06D02di41 = new global::System.Func<global::QuareFen.AppCenter.Installations.InstallationSource, global::QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase, global::QuareFen.AppCenter.ViewModels.GroupInstallationSourceViewModel>((source, parent) => {
-                                this.ResolveUnityQuareFenLoggerAdapter2M06D02di();
+                                this.yc();
                                 global::QuareFen.Core.Contracts.Interfaces.ILogger unityILogger = this._rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31;
                                 // The child factory is read from its field each time the delegate
                                 // runs and is not resolved here. It must be set before any group
                                 // or leaf view model is created, or the view model receives null.
                                 global::System.Func<global::QuareFen.AppCenter.Installations.InstallationSource, global::QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase, global::QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase> childFactory = this._rootM06D02di._singletonFuncM06D02di42;
-                                this.ResolveUnityInstallationsManagerM06D02di();
+                                this.yj();
                                 global::QuareFen.AppCenter.Installations.IInstallationsManager unityIInstallationsManager = this._rootM06D02di._singletonInstallationsManagerM06D02di33;
                                 // Each view model gets its own new dispatcher. All other
                                 // collaborators are the shared root singletons.
-                                global::QuareFen.Core.Contracts.Interfaces.IDispatcher unityIDispatcher = new global::QuareFen.AppCenter.Installations.MainThreadDispatcher();
-                                this.ResolveUnityAppProcessManagementM06D02di();
+                                global::QuareFen.Core.Contracts.Interfaces.IDispatcher unityIDispatcher = new global::QuareFen.AppCenter.MainThreadDispatcher();
+                                this.xt();
                                 global::QuareFen.AppCenter.ProcessManagement.IExecutableRunner unityIExecutableRunner = this._rootM06D02di._singletonExecutableRunnerM06D02di34;
-                                this.ResolveUnityPrioritizedInstallationsProviderM06D02di();
+                                this.yk();
                                 global::QuareFen.AppCenter.Installations.IPrioritizedInstallationsProvider unityIPrioritizedInstallationsProvider = this._rootM06D02di._singletonPrioritizedInstallationsProviderM06D02di37;
                                 if (this._rootM06D02di._singletonLocalizationServiceM06D02di38 is null) {
-                                    lock (global::QuareFen.AppCenter.DIConfig.Composition._lockM06D02di) {
+                                    lock (this._lockM06D02di) {
                                         if (this._rootM06D02di._singletonLocalizationServiceM06D02di38 is null) {
                                             this._rootM06D02di._singletonLocalizationServiceM06D02di38 = new QuareFen.AppCenter.Localization.LocalizationService();
                                         }
                                     }
                                 }
                                 QuareFen.AppCenter.Localization.ILocalizationService unityILocalizationService = this._rootM06D02di._singletonLocalizationServiceM06D02di38;
-                                this.ResolveUnityAnalyticsService2M06D02di();
+                                this.ya();
                                 global::QuareFen.AppCenter.Analytics.IAnalyticsService unityIAnalyticsService = this._rootM06D02di._singletonAnalyticsServiceM06D02di68;
                                 if (this._rootM06D02di._singletonPackageWatcherM06D02di69 is null) {
-                                    lock (global::QuareFen.AppCenter.DIConfig.Composition._lockM06D02di) {
+                                    lock (this._lockM06D02di) {
                                         if (this._rootM06D02di._singletonPackageWatcherM06D02di69 is null) {
                                             this._rootM06D02di._singletonPackageWatcherM06D02di69 = new global::QuareFen.Packages.PackageWatcher();
                                         }
@@ -365,7 +291,7 @@ namespace QuareFen.AppCenter.DIConfig {
                                 }
                                 global::QuareFen.Packages.IPackageWatcher unityIPackageWatcher = this._rootM06D02di._singletonPackageWatcherM06D02di69;
                                 this.ResolveUnityInstallationSourceUiDescriptorProviderImplM06D02di();
-                                QuareFen.AppCenter.UI.IInstallationSourceUiDescriptorProvider uiDescriptorProvider = this._rootM06D02di._singletonInstallationSourceUiDescriptorProviderM06D02di91;
+                                QuareFen.AppCenter.IInstallationSourceUiDescriptorProvider uiDescriptorProvider = this._rootM06D02di._singletonInstallationSourceUiDescriptorProviderM06D02di91;
                                 return new global::QuareFen.AppCenter.ViewModels.GroupInstallationSourceViewModel(unityILogger, source, parent, childFactory, unityIInstallationsManager, unityIDispatcher, unityIExecutableRunner, unityIPrioritizedInstallationsProvider, unityILocalizationService, unityIAnalyticsService, unityIPackageWatcher, uiDescriptorProvider);
                             });
                         }
@@ -377,34 +303,34 @@ namespace QuareFen.AppCenter.DIConfig {
                 viewModel = groupFactory.Invoke(installationSource, parentInstallationSourceViewModel);
             } else {
                 if (this._rootM06D02di._singletonFuncM06D02di40 is null) {
-                    lock (global::QuareFen.AppCenter.DIConfig.Composition._lockM06D02di) {
+                    lock (this._lockM06D02di) {
                         if (this._rootM06D02di._singletonFuncM06D02di40 is null) {
                             // The leaf factory is cached the same way as the group factory but in
                             // its own field. The first leaf and the first group each build their
                             // own delegate.
                             this._rootM06D02di._singletonFuncM06D02di40 = new global::System.Func<global::QuareFen.AppCenter.Installations.InstallationSource, global::QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase, global::QuareFen.AppCenter.ViewModels.InstallationSourceViewModel>((source, parent) => {
-                                this.ResolveUnityQuareFenLoggerAdapter2M06D02di();
+                                this.yc();
                                 global::QuareFen.Core.Contracts.Interfaces.ILogger unityILogger = this._rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31;
                                 global::System.Func<global::QuareFen.AppCenter.Installations.InstallationSource, global::QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase, global::QuareFen.AppCenter.ViewModels.InstallationSourceViewModelBase> childFactory = this._rootM06D02di._singletonFuncM06D02di42;
-                                this.ResolveUnityInstallationsManagerM06D02di();
+                                this.yj();
                                 global::QuareFen.AppCenter.Installations.IInstallationsManager unityIInstallationsManager = this._rootM06D02di._singletonInstallationsManagerM06D02di33;
-                                global::QuareFen.Core.Contracts.Interfaces.IDispatcher unityIDispatcher = new global::QuareFen.AppCenter.Installations.MainThreadDispatcher();
-                                this.ResolveUnityAppProcessManagementM06D02di();
+                                global::QuareFen.Core.Contracts.Interfaces.IDispatcher unityIDispatcher = new global::QuareFen.AppCenter.MainThreadDispatcher();
+                                this.xt();
                                 global::QuareFen.AppCenter.ProcessManagement.IExecutableRunner unityIExecutableRunner = this._rootM06D02di._singletonExecutableRunnerM06D02di34;
-                                this.ResolveUnityPrioritizedInstallationsProviderM06D02di();
+                                this.yk();
                                 global::QuareFen.AppCenter.Installations.IPrioritizedInstallationsProvider unityIPrioritizedInstallationsProvider = this._rootM06D02di._singletonPrioritizedInstallationsProviderM06D02di37;
                                 if (this._rootM06D02di._singletonLocalizationServiceM06D02di38 is null) {
-                                    lock (global::QuareFen.AppCenter.DIConfig.Composition._lockM06D02di) {
+                                    lock (this._lockM06D02di) {
                                         if (this._rootM06D02di._singletonLocalizationServiceM06D02di38 is null) {
                                             this._rootM06D02di._singletonLocalizationServiceM06D02di38 = new QuareFen.AppCenter.Localization.LocalizationService();
                                         }
                                     }
                                 }
                                 QuareFen.AppCenter.Localization.ILocalizationService unityILocalizationService = this._rootM06D02di._singletonLocalizationServiceM06D02di38;
-                                this.ResolveUnityAnalyticsService2M06D02di();
+                                this.ya();
                                 global::QuareFen.AppCenter.Analytics.IAnalyticsService unityIAnalyticsService = this._rootM06D02di._singletonAnalyticsServiceM06D02di68;
                                 if (this._rootM06D02di._singletonPackageWatcherM06D02di69 is null) {
-                                    lock (global::QuareFen.AppCenter.DIConfig.Composition._lockM06D02di) {
+                                    lock (this._lockM06D02di) {
                                         if (this._rootM06D02di._singletonPackageWatcherM06D02di69 is null) {
                                             this._rootM06D02di._singletonPackageWatcherM06D02di69 = new global::QuareFen.Packages.PackageWatcher();
                                         }
@@ -412,7 +338,7 @@ namespace QuareFen.AppCenter.DIConfig {
                                 }
                                 global::QuareFen.Packages.IPackageWatcher unityIPackageWatcher = this._rootM06D02di._singletonPackageWatcherM06D02di69;
                                 this.ResolveUnityInstallationSourceUiDescriptorProviderImplM06D02di();
-                                QuareFen.AppCenter.UI.IInstallationSourceUiDescriptorProvider uiDescriptorProvider = this._rootM06D02di._singletonInstallationSourceUiDescriptorProviderM06D02di91;
+                                QuareFen.AppCenter.IInstallationSourceUiDescriptorProvider uiDescriptorProvider = this._rootM06D02di._singletonInstallationSourceUiDescriptorProviderM06D02di91;
                                 return new global::QuareFen.AppCenter.ViewModels.InstallationSourceViewModel(unityILogger, source, parent, childFactory, unityIInstallationsManager, unityIDispatcher, unityIExecutableRunner, unityIPrioritizedInstallationsProvider, unityILocalizationService, unityIAnalyticsService, unityIPackageWatcher, uiDescriptorProvider);
                             });
                         }
@@ -430,7 +356,7 @@ namespace QuareFen.AppCenter.DIConfig {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private void ResolveUnityInstallationSourceUiDescriptorProviderImplM06D02di() {
             if (this._rootM06D02di._singletonInstallationSourceUiDescriptorProviderM06D02di91 is null) {
-                lock (global::QuareFen.AppCenter.DIConfig.Composition._lockM06D02di) {
+                lock (this._lockM06D02di) {
                     if (this._rootM06D02di._singletonInstallationSourceUiDescriptorProviderM06D02di91 is null) {
                         // The localization service is created here if no view model factory has
                         // created it yet.
@@ -440,7 +366,7 @@ namespace QuareFen.AppCenter.DIConfig {
                         // The descriptor provider shares the localization singleton. Creating it
                         // inside the same lock keeps two threads from each storing a different
                         // localization service.
-                        this._rootM06D02di._singletonInstallationSourceUiDescriptorProviderM06D02di91 = new global::QuareFen.AppCenter.DIConfig.InstallationSourceUiDescriptorProvider(this._rootM06D02di._singletonLocalizationServiceM06D02di38);
+                        this._rootM06D02di._singletonInstallationSourceUiDescriptorProviderM06D02di91 = new global::QuareFen.AppCenter.InstallationSourceUiDescriptorProvider(this._rootM06D02di._singletonLocalizationServiceM06D02di38);
                     }
                 }
             }
@@ -474,11 +400,11 @@ namespace QuareFen.AppCenter.DIConfig {
         private void ResolveUnityMicrosoftLoggerImpl3M06D02di() {
             if (this._rootM06D02di._singletonMicrosoftLoggerImplM06D02di30 is null) {
                 if (this._rootM06D02di._singletonAppCenterLoggerFactoryM06D02di29 is null) {
-                    this._rootM06D02di._singletonAppCenterLoggerFactoryM06D02di29 = new global::QuareFen.AppCenter.DIConfig.AppCenterLoggerFactory();
+                    this._rootM06D02di._singletonAppCenterLoggerFactoryM06D02di29 = new global::QuareFen.AppCenter.AppCenterLoggerFactory();
                 }
                 this.ResolveUnityTestConfiguration2M06D02di();
                 global::QuareFen.Configuration.ITestConfiguration testConfiguration = this._rootM06D02di._singletonITestConfigurationM06D02di47;
-                global::QuareFen.AppCenter.DIConfig.IAppCenterLoggerFactory unityIAppCenterLoggerFactory = this._rootM06D02di._singletonAppCenterLoggerFactoryM06D02di29;
+                global::QuareFen.AppCenter.IAppCenterLoggerFactory unityIAppCenterLoggerFactory = this._rootM06D02di._singletonAppCenterLoggerFactoryM06D02di29;
                 this._rootM06D02di._singletonMicrosoftLoggerImplM06D02di30 = unityIAppCenterLoggerFactory.CreateLogger(testConfiguration);
                 this._rootM06D02di._disposablesM06D02di[this._rootM06D02di._disposeIndexM06D02di++] = this._rootM06D02di._singletonMicrosoftLoggerImplM06D02di30;
             }

@@ -34,8 +34,8 @@ namespace QuareFen.AppCenter.DIConfig
         {
             if (_rootM06D02di._singletonPayloadInstallConfigurationDataSourceM06D02di83 == null)
             {
-                xj();
-                xk();
+                EnsureFallbackPayloadReaderInitializedM06D02di();
+                EnsureJsonPayloadParserInitializedM06D02di();
                 // The field caches the static MsTelemetry.Instance, so every service built here
                 // receives that one object.
                 if (_rootM06D02di._singletonITelemetryM06D02di32 == null)
@@ -46,7 +46,7 @@ namespace QuareFen.AppCenter.DIConfig
                 // the logger adapter.
                 if (_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 == null)
                 {
-                    xf();
+                    EnsureMicrosoftLoggerImplInitializedM06D02di();
                     _rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 = new QuareFenLoggerAdapter(_rootM06D02di._singletonMicrosoftLoggerImplM06D02di30);
                 }
                 _rootM06D02di._singletonPayloadInstallConfigurationDataSourceM06D02di83 = new PayloadInstallConfigurationDataSource(_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31, _rootM06D02di._singletonITelemetryM06D02di32, _rootM06D02di._singletonJsonPayloadParserM06D02di84, _rootM06D02di._singletonFallbackPayloadReaderM06D02di82);
@@ -64,7 +64,7 @@ namespace QuareFen.AppCenter.DIConfig
             {
                 if (_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 == null)
                 {
-                    xf();
+                    EnsureMicrosoftLoggerImplInitializedM06D02di();
                     _rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 = new QuareFenLoggerAdapter(_rootM06D02di._singletonMicrosoftLoggerImplM06D02di30);
                 }
                 ILogger logger = _rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31;
@@ -97,14 +97,14 @@ namespace QuareFen.AppCenter.DIConfig
                             }
                             _rootM06D02di._singletonDefaultInstallConfigurationDataGeneratorM06D02di54 = new DefaultInstallConfigurationDataGenerator(_rootM06D02di._singletonDefaultProductModulesPairM06D02di56);
                         }
-                        xg();
+                        EnsureFileInstallConfigurationDataStoreInitializedM06D02di();
                         // xl and xm fill the payload and file data sources before the manager
                         // constructor reads those fields.
                         xl();
                         xm();
                         if (_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 == null)
                         {
-                            xf();
+                            EnsureMicrosoftLoggerImplInitializedM06D02di();
                             _rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 = new QuareFenLoggerAdapter(_rootM06D02di._singletonMicrosoftLoggerImplM06D02di30);
                         }
                         _rootM06D02di._singletonInstallConfigurationManagerM06D02di55 = new InstallConfigurationManager(_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31, _rootM06D02di._singletonFileInstallConfigurationDataSourceM06D02di52, _rootM06D02di._singletonPayloadInstallConfigurationDataSourceM06D02di83, _rootM06D02di._singletonFileInstallConfigurationDataStoreM06D02di53, _rootM06D02di._singletonDefaultInstallConfigurationDataGeneratorM06D02di54);
@@ -206,7 +206,7 @@ namespace QuareFen.AppCenter.DIConfig
                 }
                 if (_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 == null)
                 {
-                    xf();
+                    EnsureMicrosoftLoggerImplInitializedM06D02di();
                     _rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 = new QuareFenLoggerAdapter(_rootM06D02di._singletonMicrosoftLoggerImplM06D02di30);
                 }
                 _rootM06D02di._singletonExecutableRunnerM06D02di34 = new ExecutableRunner(_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31, _rootM06D02di._singletonITelemetryM06D02di32);
@@ -250,12 +250,12 @@ namespace QuareFen.AppCenter.DIConfig
                 }
                 if (_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 == null)
                 {
-                    xf();
+                    EnsureMicrosoftLoggerImplInitializedM06D02di();
                     _rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 = new QuareFenLoggerAdapter(_rootM06D02di._singletonMicrosoftLoggerImplM06D02di30);
                 }
                 if (_rootM06D02di._singletonEnvironmentContextM06D02di48 == null)
                 {
-                    xe();
+                    EnsureITestConfigurationInitializedM06D02di();
                     _rootM06D02di._singletonEnvironmentContextM06D02di48 = new EnvironmentContext(_rootM06D02di._singletonITestConfigurationM06D02di47);
                 }
                 _rootM06D02di._singletonNicknamesToGAConfigurationConverterM06D02di61 = new NicknamesToGAConfigurationConverter(_rootM06D02di._singletonEnvironmentContextM06D02di48, _rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31, _rootM06D02di._singletonDefaultAnalyticsConfigurationM06D02di57);
@@ -277,7 +277,7 @@ namespace QuareFen.AppCenter.DIConfig
                 }
                 if (_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 == null)
                 {
-                    xf();
+                    EnsureMicrosoftLoggerImplInitializedM06D02di();
                     _rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 = new QuareFenLoggerAdapter(_rootM06D02di._singletonMicrosoftLoggerImplM06D02di30);
                 }
                 if (_rootM06D02di._singletonDeploymentContextM06D02di45 == null)
@@ -337,7 +337,7 @@ namespace QuareFen.AppCenter.DIConfig
                     Func<IInstallConfigurationManager> managerFactory = xz;
                     _rootM06D02di._singletonInstallConfigurationDataProviderM06D02di67 = new InstallConfigurationDataProvider(managerFactory);
                 }
-                xe();
+                EnsureITestConfigurationInitializedM06D02di();
                 xx();
                 _rootM06D02di._singletonAnalyticsClientM06D02di65 = new AnalyticsClient(_rootM06D02di._singletonGA4AnalyticsAsyncImplM06D02di64, _rootM06D02di._singletonITestConfigurationM06D02di47, _rootM06D02di._singletonInstallConfigurationDataProviderM06D02di67, _rootM06D02di._singletonNicknamesToGAConfigurationConverterM06D02di61, _rootM06D02di._singletonAnalyticStreamToNicknamesConverterM06D02di62, _rootM06D02di._singletonAppVersionProviderM06D02di78);
                 // The client goes into the next free disposal slot, and the index advances by one.
@@ -379,7 +379,7 @@ namespace QuareFen.AppCenter.DIConfig
                 }
                 if (_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 == null)
                 {
-                    xf();
+                    EnsureMicrosoftLoggerImplInitializedM06D02di();
                     _rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 = new QuareFenLoggerAdapter(_rootM06D02di._singletonMicrosoftLoggerImplM06D02di30);
                 }
                 _rootM06D02di._singletonAnalyticsServiceM06D02di68 = new AnalyticsService(_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31, _rootM06D02di._singletonAnalyticsClientM06D02di66, _rootM06D02di._singletonConfigurationManagerM06D02di59, _rootM06D02di._singletonInstallConfigurationDataProviderM06D02di67);
@@ -405,7 +405,7 @@ namespace QuareFen.AppCenter.DIConfig
                 {
                     if (_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 == null)
                     {
-                        xf();
+                        EnsureMicrosoftLoggerImplInitializedM06D02di();
                         _rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31 = new QuareFenLoggerAdapter(_rootM06D02di._singletonMicrosoftLoggerImplM06D02di30);
                     }
                 }
@@ -505,7 +505,7 @@ namespace QuareFen.AppCenter.DIConfig
                     {
                         _rootM06D02di._singletonUpdateChannelTypeProviderM06D02di51 = new UpdateChannelTypeProvider("AppCenter");
                     }
-                    xe();
+                    EnsureITestConfigurationInitializedM06D02di();
                     _rootM06D02di._singletonUpdateUriProviderM06D02di49 = new UpdateUriProvider(_rootM06D02di._singletonITestConfigurationM06D02di47, _rootM06D02di._singletonUpdateChannelTypeProviderM06D02di51);
                 }
                 if (_rootM06D02di._singletonAppInstallerDownloaderM06D02di50 == null)

@@ -1,6 +1,5 @@
 using QuareFen.AppCenter.Analytics;
 using QuareFen.AppCenter.Configuration;
-using QuareFen.AppCenter.Installation;
 using QuareFen.AppCenter.Installations;
 using QuareFen.AppCenter.Link;
 using QuareFen.AppCenter.Localization;
@@ -49,7 +48,7 @@ namespace QuareFen.AppCenter.DIConfig
         /// Each sealed resolver maps one root type to its root property. Only an untagged lookup
         /// (null tag) is served; any other tag falls through to the base and throws.
         /// </summary>
-        private sealed class ResolverM06D02di_0000 : ResolverM06D02di<QuareFen.AppCenter.DIConfig.Bootstrapper>
+        private sealed class ResolverM06D02di_0000 : ResolverM06D02di<QuareFen.AppCenter.Bootstrapper>
         {
             public override Bootstrapper Resolve(Composition composition)
             {
@@ -177,7 +176,7 @@ namespace QuareFen.AppCenter.DIConfig
             }
         }
 
-        private sealed class ResolverM06D02di_0008 : ResolverM06D02di<QuareFen.AppCenter.Installation.IAppVersionProvider>
+        private sealed class ResolverM06D02di_0008 : ResolverM06D02di<QuareFen.AppCenter.IAppVersionProvider>
         {
             public override IAppVersionProvider Resolve(Composition composition)
             {
@@ -193,7 +192,7 @@ namespace QuareFen.AppCenter.DIConfig
             }
         }
 
-        private sealed class ResolverM06D02di_0009 : ResolverM06D02di<QuareFen.AppCenter.Installation.IInstallationErrorInfoProvider>
+        private sealed class ResolverM06D02di_0009 : ResolverM06D02di<QuareFen.AppCenter.IInstallationErrorInfoProvider>
         {
             public override IInstallationErrorInfoProvider Resolve(Composition composition)
             {
@@ -209,7 +208,7 @@ namespace QuareFen.AppCenter.DIConfig
             }
         }
 
-        private sealed class ResolverM06D02di_0010 : ResolverM06D02di<QuareFen.AppCenter.ViewModels.IUserFlowProvider>
+        private sealed class ResolverM06D02di_0010 : ResolverM06D02di<QuareFen.AppCenter.IUserFlowProvider>
         {
             public override IUserFlowProvider Resolve(Composition composition)
             {
@@ -222,6 +221,209 @@ namespace QuareFen.AppCenter.DIConfig
                     return composition.RootM06D02di1;
             
                 return base.ResolveByTag(composition, tag);
+            }
+        }
+
+        // Roots
+
+        private Bootstrapper RootM06D02di11
+        {
+            get
+            {
+                lock (_lockM06D02di)
+                {
+                    if (_rootM06D02di._singletonBootstrapperM06D02di26 == null)
+                    {
+                        EnsureActionQueueM06D02di();
+                        ya();
+                        // IConfigurationStorage is the ConfigurationManager that IConfigurationProvider reads.
+                        _rootM06D02di._singletonConfigurationManagerM06D02di60 = _rootM06D02di._singletonConfigurationManagerM06D02di59;
+                        _rootM06D02di._singletonBootstrapperM06D02di26 = new Bootstrapper(CreateILoggerM06D02di, CreateITelemetryM06D02di, _rootM06D02di._singletonActionQueueM06D02di36, _rootM06D02di._singletonConfigurationManagerM06D02di60, _rootM06D02di._singletonAnalyticsServiceM06D02di68, CreateFileWriteLockFactoryM06D02di);
+                    }
+
+                    return _rootM06D02di._singletonBootstrapperM06D02di26;
+                }
+            }
+        }
+
+        private ILogger RootM06D02di10 => CreateILoggerM06D02di();
+
+        private ITelemetry RootM06D02di9 => CreateITelemetryM06D02di();
+
+        private ILocalizationService RootM06D02di8
+        {
+            get
+            {
+                lock (_lockM06D02di)
+                {
+                    EnsureLocalizationServiceM06D02di();
+                    return _rootM06D02di._singletonLocalizationServiceM06D02di38;
+                }
+            }
+        }
+
+        private MainWindowViewModel RootM06D02di7
+        {
+            get
+            {
+                lock (_lockM06D02di)
+                {
+                    if (_rootM06D02di._singletonMainWindowViewModelM06D02di39 == null)
+                    {
+                        yj();
+                        EnsureActionQueueM06D02di();
+                        xt();
+                        xq();
+                        xr();
+                        xo();
+                        if (_rootM06D02di._singletonPackageWatcherM06D02di69 == null)
+                        {
+                            _rootM06D02di._singletonPackageWatcherM06D02di69 = new QuareFen.Packages.PackageWatcher();
+                        }
+                        if (_rootM06D02di._singletonInstallationErrorTypeProviderM06D02di79 == null)
+                        {
+                            if (_rootM06D02di._singletonSideLoadingPolicyCheckerM06D02di92 == null)
+                            {
+                                _rootM06D02di._singletonSideLoadingPolicyCheckerM06D02di92 = new SideLoadingPolicyChecker(CreateILoggerM06D02di(), CreateITelemetryM06D02di());
+                            }
+                            _rootM06D02di._singletonInstallationErrorTypeProviderM06D02di79 = new InstallationErrorTypeProvider(_rootM06D02di._singletonSideLoadingPolicyCheckerM06D02di92);
+                        }
+                        EnsureImageProviderM06D02di();
+                        // The view model factories are the composition's own methods: the group or leaf
+                        // view model of a source, and the additional-app row around one.
+                        _rootM06D02di._singletonFuncM06D02di42 ??= CreateInstallationSourceViewModelM06D02di;
+                        _rootM06D02di._singletonFuncM06D02di100 ??= CreateAdditionalInstallationSourceViewModelM06D02di;
+                        _rootM06D02di._singletonMainWindowViewModelM06D02di39 = new MainWindowViewModel(_rootM06D02di._singletonQuareFenLoggerAdapterM06D02di31, _rootM06D02di._singletonInstallationsManagerM06D02di33, _rootM06D02di._singletonFuncM06D02di42, new MainThreadDispatcher(), _rootM06D02di._singletonAnalyticsServiceM06D02di68, _rootM06D02di._singletonActionQueueM06D02di36, _rootM06D02di._singletonPackageWatcherM06D02di69, CreateITelemetryM06D02di(), _rootM06D02di._singletonExecutableRunnerM06D02di34, _rootM06D02di._singletonConfigurationManagerM06D02di59, _rootM06D02di._singletonAutoInstallationsProviderM06D02di71, _rootM06D02di._singletonInstallationErrorTypeProviderM06D02di79, _rootM06D02di._singletonImageProviderM06D02di95, _rootM06D02di._singletonUserFlowProviderM06D02di97, _rootM06D02di._singletonFuncM06D02di98, _rootM06D02di._singletonFuncM06D02di100);
+                    }
+
+                    return _rootM06D02di._singletonMainWindowViewModelM06D02di39;
+                }
+            }
+        }
+
+        private AnalyticsClient RootM06D02di6
+        {
+            get
+            {
+                lock (_lockM06D02di)
+                {
+                    xy();
+                    return _rootM06D02di._singletonAnalyticsClientM06D02di65;
+                }
+            }
+        }
+
+        private IAutoInstallationsProvider RootM06D02di5
+        {
+            get
+            {
+                lock (_lockM06D02di)
+                {
+                    xr();
+                    return _rootM06D02di._singletonAutoInstallationsProviderM06D02di71;
+                }
+            }
+        }
+
+        private IAppResourcesProvider RootM06D02di4
+        {
+            get
+            {
+                lock (_lockM06D02di)
+                {
+                    return _rootM06D02di._singletonAppResourcesProviderM06D02di77 ??= new AppResourcesProvider();
+                }
+            }
+        }
+
+        private IAppVersionProvider RootM06D02di3
+        {
+            get
+            {
+                lock (_lockM06D02di)
+                {
+                    return _rootM06D02di._singletonAppVersionProviderM06D02di78 ??= new AppVersionProvider();
+                }
+            }
+        }
+
+        private IInstallationErrorInfoProvider RootM06D02di2
+        {
+            get
+            {
+                lock (_lockM06D02di)
+                {
+                    if (_rootM06D02di._singletonInstallationErrorInfoProviderM06D02di96 == null)
+                    {
+                        EnsureLocalizationServiceM06D02di();
+                        xo();
+                        _rootM06D02di._singletonInstallationErrorInfoProviderM06D02di96 = new InstallationErrorInfoProvider(_rootM06D02di._singletonLocalizationServiceM06D02di38, _rootM06D02di._singletonUserFlowProviderM06D02di97);
+                    }
+
+                    return _rootM06D02di._singletonInstallationErrorInfoProviderM06D02di96;
+                }
+            }
+        }
+
+        private IUserFlowProvider RootM06D02di1
+        {
+            get
+            {
+                lock (_lockM06D02di)
+                {
+                    xo();
+                    return _rootM06D02di._singletonUserFlowProviderM06D02di97;
+                }
+            }
+        }
+
+        private void EnsureLocalizationServiceM06D02di()
+        {
+            if (_rootM06D02di._singletonLocalizationServiceM06D02di38 == null)
+            {
+                _rootM06D02di._singletonLocalizationServiceM06D02di38 = new LocalizationService();
+            }
+        }
+
+        private void EnsureActionQueueM06D02di()
+        {
+            if (_rootM06D02di._singletonActionQueueM06D02di36 == null)
+            {
+                _rootM06D02di._singletonActionQueueM06D02di36 = new ActionQueue();
+                _rootM06D02di._disposablesM06D02di[_rootM06D02di._disposeIndexM06D02di++] = _rootM06D02di._singletonActionQueueM06D02di36;
+            }
+        }
+
+        /// <summary>
+        /// The slideshow images: the banner URIs of the environment and the first product, the
+        /// downloader, and the provider that loops over them. Downloader and provider are disposed
+        /// with the composition.
+        /// </summary>
+        private void EnsureImageProviderM06D02di()
+        {
+            if (_rootM06D02di._singletonImageProviderM06D02di95 == null)
+            {
+                if (_rootM06D02di._singletonImageDownloaderM06D02di94 == null)
+                {
+                    _rootM06D02di._singletonImageDownloaderM06D02di94 = new ImageDownloader();
+                    _rootM06D02di._disposablesM06D02di[_rootM06D02di._disposeIndexM06D02di++] = _rootM06D02di._singletonImageDownloaderM06D02di94;
+                }
+                if (_rootM06D02di._singletonImageUrisProviderM06D02di93 == null)
+                {
+                    EnsureITestConfigurationInitializedM06D02di();
+                    if (_rootM06D02di._singletonEnvironmentContextM06D02di48 == null)
+                    {
+                        _rootM06D02di._singletonEnvironmentContextM06D02di48 = new EnvironmentContext(_rootM06D02di._singletonITestConfigurationM06D02di47);
+                    }
+                    if (_rootM06D02di._singletonInstallConfigurationDataProviderM06D02di67 == null)
+                    {
+                        Func<IInstallConfigurationManager> managerFactory = xp;
+                        _rootM06D02di._singletonInstallConfigurationDataProviderM06D02di67 = new InstallConfigurationDataProvider(managerFactory);
+                    }
+                    _rootM06D02di._singletonImageUrisProviderM06D02di93 = new ImageUrisProvider(CreateILoggerM06D02di(), CreateITelemetryM06D02di(), _rootM06D02di._singletonEnvironmentContextM06D02di48, _rootM06D02di._singletonInstallConfigurationDataProviderM06D02di67);
+                }
+                _rootM06D02di._singletonImageProviderM06D02di95 = new ImageProvider(CreateILoggerM06D02di(), _rootM06D02di._singletonImageDownloaderM06D02di94, _rootM06D02di._singletonImageUrisProviderM06D02di93);
+                _rootM06D02di._disposablesM06D02di[_rootM06D02di._disposeIndexM06D02di++] = _rootM06D02di._singletonImageProviderM06D02di95;
             }
         }
 

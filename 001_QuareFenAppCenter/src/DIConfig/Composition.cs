@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Net.Http;
 using QuareFen.AppCenter.Analytics;
-using QuareFen.AppCenter.Api;
 using QuareFen.AppCenter.Configuration;
 using QuareFen.AppCenter.Installations;
 using QuareFen.AppCenter.IO;
@@ -11,9 +10,7 @@ using QuareFen.AppCenter.Localization;
 using QuareFen.AppCenter.Payload;
 using QuareFen.AppCenter.ProcessManagement;
 using QuareFen.AppCenter.Resources;
-using QuareFen.AppCenter.Upload;
 using QuareFen.AppCenter.ViewModels;
-using QuareFen.AppCenter.Windows;
 using QuareFen.Configuration;
 using QuareFen.Configuration.Installer;
 using QuareFen.Constants;
@@ -142,12 +139,12 @@ namespace QuareFen.AppCenter.DIConfig
         /// This is static readonly like _bucketsM06D02di, so once set it stays fixed for the life
         /// of the process and is shared by all instances.
         /// </summary>
-        private static readonly int _bucketSizeM06D02di;
+        private static readonly uint _bucketSizeM06D02di;
         /// <summary>
         /// This table pairs each Type with its resolver. Being static readonly, it is shared by
         /// every Composition instance and cannot be replaced once the type is initialized.
         /// </summary>
-        private static readonly Pair<Type, IResolver<Composition, object>>[] _bucketsM06D02di;
+        private static readonly Pair<IResolver<Composition, object>>[] _bucketsM06D02di;
 
         /// <summary>
         /// The trailing space is needed because this text is followed by OfTypeMessageM06D02di;
@@ -155,5 +152,51 @@ namespace QuareFen.AppCenter.DIConfig
         /// </summary>
         private const string CannotResolveMessageM06D02di = "Cannot resolve composition root ";
         private const string OfTypeMessageM06D02di = "of type ";
+
+        public Composition()
+        {
+            _rootM06D02di = this;
+            _lockM06D02di = new object();
+            _disposablesM06D02di = new object[6];
+        }
+
+        public T Resolve<T>()
+        {
+            return ResolverM06D02di<T>.Value.Resolve(this);
+        }
+
+        public T Resolve<T>(object tag)
+        {
+            return ResolverM06D02di<T>.Value.ResolveByTag(this, tag);
+        }
+
+        public object Resolve(Type type)
+        {
+            return FindResolverM06D02di(type).Resolve(this);
+        }
+
+        public object Resolve(Type type, object tag)
+        {
+            return FindResolverM06D02di(type).ResolveByTag(this, tag);
+        }
+
+        /// <summary>
+        /// Looks the type up in its bucket of the table the static constructor built.
+        /// </summary>
+        private static IResolver<Composition, object> FindResolverM06D02di(Type type)
+        {
+            var index = (int)(_bucketSizeM06D02di * ((uint)type.TypeHandle.GetHashCode() % 22));
+            var finish = index + _bucketSizeM06D02di;
+            for (; index < finish; index++)
+            {
+                ref var pair = ref _bucketsM06D02di[index];
+                if (pair.Key == type)
+                {
+                    return pair.Value;
+                }
+            }
+
+            throw new InvalidOperationException($"{CannotResolveMessageM06D02di}{OfTypeMessageM06D02di}{type}.");
+        }
     }
 }
