@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Web;
@@ -26,7 +25,7 @@ namespace QuareFen.Tests;
 public sealed class AnalyticsTests : IDisposable
 {
     private readonly string directory = Path.Combine(Path.GetTempPath(), "quarefen-tests-" + Guid.NewGuid());
-    private readonly HttpListener listener = new HttpListener();
+    private readonly LoopbackServer server;
     private readonly List<(string Query, JsonElement Body)> received = new();
     private readonly string host;
 
@@ -47,18 +46,13 @@ public sealed class AnalyticsTests : IDisposable
     public AnalyticsTests()
     {
         Directory.CreateDirectory(directory);
-        var tcp = new TcpListener(IPAddress.Loopback, 0);
-        tcp.Start();
-        host = $"http://127.0.0.1:{((IPEndPoint)tcp.LocalEndpoint).Port}";
-        tcp.Stop();
-        listener.Prefixes.Add(host + "/");
-        listener.Start();
-        _ = ReceiveAsync();
+        server = new LoopbackServer(ReceiveAsync);
+        host = server.Host;
     }
 
     public void Dispose()
     {
-        listener.Close();
+        server.Dispose();
         Directory.Delete(directory, true);
     }
 
@@ -126,31 +120,17 @@ public sealed class AnalyticsTests : IDisposable
         return new TestConfiguration(new ReloadingXDocumentProvider(new XDocumentLoader(new NullLogger()), path));
     }
 
-    private async Task ReceiveAsync()
+    private async Task ReceiveAsync(HttpListenerContext context)
     {
-        while (true)
+        using (var document = await JsonDocument.ParseAsync(context.Request.InputStream))
         {
-            HttpListenerContext context;
-            try
+            lock (received)
             {
-                context = await listener.GetContextAsync();
+                received.Add((context.Request.Url.Query, document.RootElement.Clone()));
             }
-            catch (Exception)
-            {
-                return;
-            }
-
-            using (var document = await JsonDocument.ParseAsync(context.Request.InputStream))
-            {
-                lock (received)
-                {
-                    received.Add((context.Request.Url.Query, document.RootElement.Clone()));
-                }
-            }
-
-            context.Response.StatusCode = 204;
-            context.Response.Close();
         }
+
+        context.Response.StatusCode = 204;
     }
 
     private sealed class Provider(InstallConfigurationData data) : IInstallConfigurationDataProvider

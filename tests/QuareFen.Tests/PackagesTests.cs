@@ -4,7 +4,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -166,25 +165,13 @@ public class PackagesTests
     /// </summary>
     private static async Task<T> Serve<T>(byte[] body, Func<Uri, Task<T>> client, List<string> userAgents = null)
     {
-        var tcp = new TcpListener(IPAddress.Loopback, 0);
-        tcp.Start();
-        var port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-        tcp.Stop();
-
-        using var listener = new HttpListener();
-        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-        listener.Start();
-        var serving = Task.Run(async () =>
+        using var server = new LoopbackServer(async context =>
         {
-            var context = await listener.GetContextAsync();
             userAgents?.Add(context.Request.UserAgent);
             await context.Response.OutputStream.WriteAsync(body);
-            context.Response.Close();
         });
 
-        var result = await client(new Uri($"http://127.0.0.1:{port}/file"));
-        await serving;
-        return result;
+        return await client(new Uri(server.Host + "/file"));
     }
 
     private sealed class FixedDocument(XDocument document) : IXDocumentProvider

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -69,23 +68,12 @@ public class ServicesTests
     [Fact]
     public async Task ImageDownloaderReadsHttpAndFileUrisAndFailsOnMissingOnes()
     {
-        var tcp = new TcpListener(IPAddress.Loopback, 0);
-        tcp.Start();
-        var host = $"http://127.0.0.1:{((IPEndPoint)tcp.LocalEndpoint).Port}/";
-        tcp.Stop();
-        using var listener = new HttpListener();
-        listener.Prefixes.Add(host);
-        listener.Start();
-        _ = Task.Run(async () =>
+        using var server = new LoopbackServer(context =>
         {
-            while (listener.IsListening)
-            {
-                var context = await listener.GetContextAsync();
-                context.Response.StatusCode = context.Request.Url!.AbsolutePath == "/a.png" ? 200 : 404;
-                context.Response.OutputStream.Write(new byte[] { 1, 2, 3 });
-                context.Response.Close();
-            }
+            context.Response.StatusCode = context.Request.Url!.AbsolutePath == "/a.png" ? 200 : 404;
+            return context.Response.OutputStream.WriteAsync(new byte[] { 1, 2, 3 }).AsTask();
         });
+        var host = server.Host + "/";
         var file = Path.GetTempFileName();
         File.WriteAllBytes(file, new byte[] { 4, 5 });
         using var downloader = new ImageDownloader();

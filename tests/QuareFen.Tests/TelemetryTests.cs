@@ -4,7 +4,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using QuareFen.Logging;
@@ -20,17 +19,14 @@ namespace QuareFen.Tests
     /// </summary>
     public class TelemetryTests : IDisposable
     {
-        private readonly HttpListener listener = new HttpListener();
+        private readonly LoopbackServer server;
         private readonly List<string> envelopes = new List<string>();
         private readonly string dsn;
 
         public TelemetryTests()
         {
-            var port = FreePort();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            dsn = $"http://testkey@127.0.0.1:{port}/1";
-            _ = ReceiveAsync();
+            server = new LoopbackServer(ReceiveAsync);
+            dsn = $"http://testkey@127.0.0.1:{server.Port}/1";
         }
 
         [Fact]
@@ -76,7 +72,7 @@ namespace QuareFen.Tests
 
         public void Dispose()
         {
-            listener.Close();
+            server.Dispose();
         }
 
         private static Exception Thrown(string message)
@@ -91,15 +87,6 @@ namespace QuareFen.Tests
             }
         }
 
-        private static int FreePort()
-        {
-            var tcp = new TcpListener(IPAddress.Loopback, 0);
-            tcp.Start();
-            var port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-            tcp.Stop();
-            return port;
-        }
-
         private IEnumerable<string> Received(string text)
         {
             lock (envelopes)
@@ -108,38 +95,24 @@ namespace QuareFen.Tests
             }
         }
 
-        private async Task ReceiveAsync()
+        private async Task ReceiveAsync(HttpListenerContext context)
         {
-            while (true)
+            var body = context.Request.InputStream;
+            if (context.Request.Headers["Content-Encoding"] == "gzip")
             {
-                HttpListenerContext context;
-                try
-                {
-                    context = await listener.GetContextAsync();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-
-                var body = context.Request.InputStream;
-                if (context.Request.Headers["Content-Encoding"] == "gzip")
-                {
-                    body = new GZipStream(body, CompressionMode.Decompress);
-                }
-
-                using (var reader = new StreamReader(body))
-                {
-                    var envelope = reader.ReadToEnd();
-                    lock (envelopes)
-                    {
-                        envelopes.Add(envelope);
-                    }
-                }
-
-                context.Response.StatusCode = 200;
-                context.Response.Close();
+                body = new GZipStream(body, CompressionMode.Decompress);
             }
+
+            using (var reader = new StreamReader(body))
+            {
+                var envelope = await reader.ReadToEndAsync();
+                lock (envelopes)
+                {
+                    envelopes.Add(envelope);
+                }
+            }
+
+            context.Response.StatusCode = 200;
         }
     }
 }
