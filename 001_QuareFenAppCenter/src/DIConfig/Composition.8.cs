@@ -270,8 +270,9 @@ namespace QuareFen.AppCenter.DIConfig
                 {
                     if (_rootM06D02di._singletonMainWindowViewModelM06D02di39 == null)
                     {
+                        // The installations manager brings the action queue, the accumulator factory and
+                        // the analytics service with it.
                         yj();
-                        EnsureActionQueueM06D02di();
                         xt();
                         xq();
                         xr();
