@@ -96,6 +96,25 @@ public sealed class AnalyticsTests : IDisposable
         Assert.Equal(File.ReadAllText(Path.Combine(directory, "ga4_client_id")), received[4].Body.GetProperty("client_id").GetString());
     }
 
+    [Fact]
+    public void QueuedEventsAreSentBeforeShutdownReturns()
+    {
+        using var slowServer = new LoopbackServer(async context =>
+        {
+            await Task.Delay(200);
+            await ReceiveAsync(context);
+        });
+        var ga4 = new GA4AnalyticsAsyncImpl(directory, new NullLogger(), new Activation(), slowServer.Host);
+
+        foreach (var name in new[] { "first", "second", "third" })
+        {
+            ga4.TrackRequest(new EventRequest("G-X", "secret", "client", null, ga4.CreateEvent(name)));
+        }
+        ga4.Shutdown();
+
+        Assert.Equal(new[] { "first", "second", "third" }, received.Select(r => r.Body.GetProperty("events")[0].GetProperty("name").GetString()));
+    }
+
     [Theory]
     [InlineData("Production", (int)(Streams.QuareFen | Streams.ElranexPdf), "QUAREFEN", "PDFEXTRA")]
     [InlineData("Test", (int)Streams.ElranexOffice, "OFFICESUITE_TEST")]

@@ -14,6 +14,8 @@ namespace QuareFen.AppCenter.Analytics
     /// </summary>
     public class GA4AnalyticsAsyncImpl : IAnalytics
     {
+        private static readonly TimeSpan ShutdownTimeout = TimeSpan.FromSeconds(5);
+
         private readonly QuareFen.Core.Contracts.Interfaces.ILogger _logger;
         private readonly IAnalytics analytics;
         private readonly Task _processingTask;
@@ -38,28 +40,30 @@ namespace QuareFen.AppCenter.Analytics
         /// This instance creates and owns the wrapped GA4AnalyticsImpl. Its log events are routed
         /// to the logger before the sender loop starts.
         /// </summary>
-        public GA4AnalyticsAsyncImpl(string appDataFolder, QuareFen.Core.Contracts.Interfaces.ILogger logger, IApplicationActivation applicationActivation)
+        public GA4AnalyticsAsyncImpl(string appDataFolder, QuareFen.Core.Contracts.Interfaces.ILogger logger, IApplicationActivation applicationActivation, string host = GA4AnalyticsImpl.DefaultHost)
         {
             _logger = logger;            
-            analytics = new GA4AnalyticsImpl(appDataFolder, applicationActivation);
+            analytics = new GA4AnalyticsImpl(appDataFolder, applicationActivation, host);
 
             analytics.LogWriteRelease += GA4AnalyticsAsyncImpl_LogWriteRelease;
             analytics.LogWriteError += GA4AnalyticsAsyncImpl_LogWriteError;
 
             channel = Channel.CreateUnbounded<EventRequest>();
-            StartSending(channel.Reader);
+            _cts = new CancellationTokenSource();
+            _processingTask = StartSending(channel.Reader, _cts.Token);
         }
 
         /// <summary>
         /// Runs synchronously only until the first await on the empty channel, so the constructor
         /// returns right away. ConfigureAwait(false) keeps the sending loop off the caller's
-        /// context. Events are sent one at a time, in queue order.
+        /// context. Events are sent one at a time, in queue order, until the writer is completed
+        /// and the queue is empty, or the token is cancelled.
         /// </summary>
-        private async void StartSending(ChannelReader<EventRequest> channelReader)
+        private async Task StartSending(ChannelReader<EventRequest> channelReader, CancellationToken cancellationToken)
         {
-            while (await channelReader.WaitToReadAsync().ConfigureAwait(false))
+            while (await channelReader.WaitToReadAsync(cancellationToken).ConfigureAwait(false))
             {
-                while (channelReader.TryRead(out var eventRequest))
+                while (!cancellationToken.IsCancellationRequested && channelReader.TryRead(out var eventRequest))
                 {
                     analytics.TrackRequest(eventRequest);
                 }
@@ -76,6 +80,14 @@ namespace QuareFen.AppCenter.Analytics
 
         public void Shutdown()
         {
+            // Events already queued are sent first; an unreachable host holds the exit for
+            // ShutdownTimeout at most, then the rest of the queue is dropped.
+            channel.Writer.TryComplete();
+            if (!_processingTask.Wait(ShutdownTimeout))
+            {
+                _cts.Cancel();
+            }
+
             // Log forwarding is detached before the inner analytics shuts down.
             analytics.LogWriteRelease -= GA4AnalyticsAsyncImpl_LogWriteRelease;
             analytics.LogWriteError -= GA4AnalyticsAsyncImpl_LogWriteError;

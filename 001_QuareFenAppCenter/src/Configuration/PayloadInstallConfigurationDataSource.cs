@@ -1,4 +1,4 @@
-using System.Reflection;
+using System;
 using QuareFen.AppCenter.Payload;
 using QuareFen.Core.Contracts.Interfaces;
 using QuareFen.Data;
@@ -41,8 +41,8 @@ namespace QuareFen.AppCenter.Configuration
         {
             installConfigurationData = null;
 
-            // The payload is read from the file of the currently executing assembly.
-            var baseUri = Assembly.GetExecutingAssembly().Location;
+            // The payload is read from the executable file of the started process.
+            var baseUri = Environment.ProcessPath;
             bool readSuccess = payloadReader.TryReadPayload(baseUri, out var configurationData);
             if (readSuccess)
             {
