@@ -38,7 +38,11 @@ namespace QuareFen.AppCenter.Converters
             if (InstallationErrorType.None != installationErrorType)
             {
                 var installationErrorInfo = installationErrorInfoProvider.GetInstallationErrorInfo(installationErrorType);
-                errorText = GetErrorText(installationErrorInfo);
+                // Without error info (an Unknown error) the default text stays.
+                if (installationErrorInfo != null)
+                {
+                    errorText = GetErrorText(installationErrorInfo);
+                }
             }
 
             // The leading spaces go in front of both the default text and the error text.
@@ -54,7 +58,7 @@ namespace QuareFen.AppCenter.Converters
         private string GetErrorText(InstallationErrorInfo installationErrorInfo)
         {
             var stringBuilder = new StringBuilder();
-            // A null info object yields empty text, so only the leading spaces are shown.
+            // A null info object yields empty text; Convert keeps its default text instead.
             if (installationErrorInfo != null)
             {
                 // The result holds Bold markup as plain text. The consumer must interpret it, and
