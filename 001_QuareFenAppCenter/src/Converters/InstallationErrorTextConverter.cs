@@ -38,11 +38,7 @@ namespace QuareFen.AppCenter.Converters
             if (InstallationErrorType.None != installationErrorType)
             {
                 var installationErrorInfo = installationErrorInfoProvider.GetInstallationErrorInfo(installationErrorType);
-                // Without error info (an Unknown error) the default text stays.
-                if (installationErrorInfo != null)
-                {
-                    errorText = GetErrorText(installationErrorInfo);
-                }
+                errorText = GetErrorText(installationErrorInfo);
             }
 
             // The leading spaces go in front of both the default text and the error text.
@@ -58,7 +54,7 @@ namespace QuareFen.AppCenter.Converters
         private string GetErrorText(InstallationErrorInfo installationErrorInfo)
         {
             var stringBuilder = new StringBuilder();
-            // A null info object yields empty text; Convert keeps its default text instead.
+            // A null info object (an Unknown error) yields the default text.
             if (installationErrorInfo != null)
             {
                 // The result holds Bold markup as plain text. The consumer must interpret it, and
@@ -70,6 +66,10 @@ namespace QuareFen.AppCenter.Converters
                 // center request link.
                 var hyperlinkText = string.Format(localizationService.Localize("ErrorView_LearnHowToFixThisTextWithHyperlinks"), installationErrorInfo.Hyperlink, installationErrorInfo.NewHelpCenterRequestHyperlink);
                 stringBuilder.Append(hyperlinkText);
+            }
+            else
+            {
+                stringBuilder.Append(AppResources.InstallationErrorText);
             }
 
             return stringBuilder.ToString();
