@@ -83,16 +83,29 @@ public class AnalyticsServiceTests
         }, events);
     }
 
+    [Fact]
+    public void AnEventSentBeforeTheConfigurationIsSetIsLoggedNotThrown()
+    {
+        var (service, events) = Create(LaunchType.User, configuration: new ConfigurationManager());
+
+        service.SendModuleInstallSuccessAnalytic(InstallationsTests.Sources("mobioffice")[0].Children[0], 42, "1.2.3.4");
+
+        Assert.Empty(events);
+    }
+
     /// <summary>
     /// The service as the composition builds it; each event is listed as its action and its own
     /// parameters (those before the ones AnalyticsClient adds), the tracking id checked apart.
     /// </summary>
-    internal static (AnalyticsService, List<string>) Create(LaunchType launchType, InstallConfigurationData data = null)
+    internal static (AnalyticsService, List<string>) Create(LaunchType launchType, InstallConfigurationData data = null, ConfigurationManager configuration = null)
     {
         data ??= new() { Products = new[] { "mobioffice" }, OptionalModules = new[] { "documents", "mail" }, GA4QuareFenPrimary = "quarefen" };
         var provider = new InstallationsTests.DataProvider(data);
-        var configuration = new ConfigurationManager();
-        configuration.SetConfiguration(new AppCenterConfiguration(launchType, "track-1", false));
+        if (configuration == null)
+        {
+            configuration = new ConfigurationManager();
+            configuration.SetConfiguration(new AppCenterConfiguration(launchType, "track-1", false));
+        }
         var analytics = new RecordingAnalytics();
         var client = new AnalyticsClient(analytics, new NoTestConfiguration(), provider,
             new NicknamesToGAConfigurationConverter(new EnvironmentContext(new NoTestConfiguration()), new NullLogger(), DefaultAnalyticsConfigurations.AppCenter),

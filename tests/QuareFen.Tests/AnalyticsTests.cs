@@ -11,6 +11,7 @@ using QuareFen.AppCenter;
 using QuareFen.AppCenter.Analytics;
 using QuareFen.AppCenter.Configuration;
 using QuareFen.Configuration;
+using QuareFen.Constants;
 using QuareFen.Constants.Analytics;
 using QuareFen.Data;
 using QuareFen.Logging;
@@ -127,6 +128,16 @@ public sealed class AnalyticsTests : IDisposable
         var configurations = NicknamesConverter(environment).Convert(nicknames);
 
         Assert.Equal(expected.Select(e => $"YOUR_GA4_{e}_MEASUREMENT_ID"), configurations.Select(c => c.MeasurementId));
+    }
+
+    [Fact]
+    public void ProductionWithoutAConfigurationGivesNone()
+    {
+        var testOnly = new DefaultAnalyticsConfiguration("TestOnly", new Dictionary<EnvironmentType, GA4Configuration> { [EnvironmentType.Test] = new("G-T", "secret", "test") });
+
+        var converter = new NicknamesToGAConfigurationConverter(new EnvironmentContext(Configuration("Production", false)), new NullLogger(), testOnly);
+
+        Assert.Empty(converter.Convert(new[] { "unknown" }));
     }
 
     private NicknamesToGAConfigurationConverter NicknamesConverter(string environment) =>

@@ -113,6 +113,20 @@ public sealed class InstallationsTests : IDisposable
         Assert.IsType<InvalidOperationException>(Record.Exception(() => { queue.EnqueueAsync(token => Task.FromResult<InstallationResult>(null), default); }));
     }
 
+    [Fact]
+    public async Task DisposingTheQueueCancelsTheActionsNotYetStarted()
+    {
+        var started = new TaskCompletionSource();
+        var first = queue.EnqueueAsync(async token => { started.SetResult(); await Task.Delay(Timeout.Infinite, token); return null; }, default);
+        var second = queue.EnqueueAsync(token => Task.FromResult<InstallationResult>(null), default);
+        await started.Task;
+
+        queue.Dispose();
+
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => first);
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => second.WaitAsync(TimeSpan.FromSeconds(5)));
+    }
+
     [Theory]
     [InlineData("mobioffice", "ElranexOffice(ElranexDocs,ElranexSheets,ElranexSlides,ElranexMail,ElranexPDF Reader) ElranexDrive()")]
     [InlineData("mobipdf,mobidrive", "ElranexOffice(ElranexDocs,ElranexSheets,ElranexSlides,ElranexMail) ElranexPDF() ElranexDrive()")]

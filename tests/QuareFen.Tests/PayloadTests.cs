@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection.PortableExecutable;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -12,8 +13,9 @@ using Xunit;
 namespace QuareFen.Tests;
 
 /// <summary>
-/// Builds signed-looking executables: a copy of this test assembly whose Certificate Table holds a
-/// PKCS#7 certificate set, optionally followed by the [payload][size][marker] trailer.
+/// Builds signed-looking executables: a copy of this test assembly (or of a small 64-bit runtime
+/// image) whose Certificate Table holds a PKCS#7 certificate set, optionally followed by the
+/// [payload][size][marker] trailer.
 /// </summary>
 public sealed class PayloadTests : IDisposable
 {
@@ -27,11 +29,14 @@ public sealed class PayloadTests : IDisposable
     [InlineData("CN=Publisher", true, true, "from-trailer")]
     [InlineData("CN=QuareFen", true, true, "from-stamp")]
     [InlineData("CN=QuareFen", false, false, null)]
-    public void InstallConfigurationIsReadFromTheStampElseFromTheTrailer(string certificateSubject, bool stamp, bool trailer, string installerId)
+    // A small 64-bit image: the trailer is still found from its own Certificate Table entry.
+    [InlineData("CN=Publisher", false, true, "from-trailer", "System.ComponentModel.dll")]
+    public void InstallConfigurationIsReadFromTheStampElseFromTheTrailer(string certificateSubject, bool stamp, bool trailer, string installerId, string runtimeImage = null)
     {
         WriteSignedExecutable(
             Certificate(certificateSubject, stamp ? """{"iid":"from-stamp","products":"mobipdf"}""" : null),
-            trailer ? """{"iid":"from-trailer","products":"mobioffice","optional_modules":"documents,mail"}""" : null);
+            trailer ? """{"iid":"from-trailer","products":"mobioffice","optional_modules":"documents,mail"}""" : null,
+            runtimeImage == null ? typeof(PayloadTests).Assembly.Location : Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), runtimeImage));
 
         var logger = new NullLogger();
         var reader = new FallbackPayloadReader(new SignaturePayloadReader(logger, MsTelemetry.Instance), new ExePayloadReader(logger, MsTelemetry.Instance), logger);
@@ -56,9 +61,9 @@ public sealed class PayloadTests : IDisposable
         return request.CreateSelfSigned(DateTimeOffset.UtcNow, DateTimeOffset.UtcNow.AddDays(1));
     }
 
-    private void WriteSignedExecutable(X509Certificate2 certificate, string trailerJson)
+    private void WriteSignedExecutable(X509Certificate2 certificate, string trailerJson, string imagePath)
     {
-        var image = File.ReadAllBytes(typeof(PayloadTests).Assembly.Location);
+        var image = File.ReadAllBytes(imagePath);
         var tableOffset = (image.Length + 7) & ~7;
         var pkcs7 = new X509Certificate2Collection(certificate).Export(X509ContentType.Pkcs7);
         var entryLength = 8 + pkcs7.Length;
@@ -68,10 +73,11 @@ public sealed class PayloadTests : IDisposable
         BitConverter.GetBytes((ushort)0x0002).CopyTo(table, 6);
         pkcs7.CopyTo(table, 8);
 
-        // The Certificate Table entry of the PE32 data directory: file offset and size.
-        var peHeaderOffset = new PEHeaders(new MemoryStream(image)).PEHeaderStartOffset;
-        BitConverter.GetBytes(tableOffset).CopyTo(image, peHeaderOffset + 128);
-        BitConverter.GetBytes(table.Length).CopyTo(image, peHeaderOffset + 132);
+        // The Certificate Table entry of the PE32 or PE32+ data directory: file offset and size.
+        var headers = new PEHeaders(new MemoryStream(image));
+        var entryOffset = headers.PEHeaderStartOffset + (headers.PEHeader.Magic == PEMagic.PE32Plus ? 144 : 128);
+        BitConverter.GetBytes(tableOffset).CopyTo(image, entryOffset);
+        BitConverter.GetBytes(table.Length).CopyTo(image, entryOffset + 4);
 
         using var file = File.Create(path);
         file.Write(image);

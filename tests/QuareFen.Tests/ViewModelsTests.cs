@@ -90,6 +90,11 @@ public class ViewModelsTests
 
         var run = office.RunInstallOrUninstallAsync(new InstallationSourceSnapshot(Office, [Docs]));
         Assert.True(docs.IsInstallInProgress && office.ChildInstallInProgress && !office.IsInstallInProgress && !office.Children[1].IsInstallInProgress);
+        docs.CancelCommand.Execute();
+        Assert.Equal(InstallationResultStatus.Cancelled, (await run.WaitAsync(TimeSpan.FromSeconds(5))).Result);
+
+        manager.Next = new TaskCompletionSource<InstallationResultStatus>();
+        run = office.RunInstallOrUninstallAsync(new InstallationSourceSnapshot(Office, [Docs]));
         manager.Next.SetResult(InstallationResultStatus.Completed);
         office.UpdateOnInstallationCompleted((await run).InstallationSource, (await run).Result);
 

@@ -304,9 +304,9 @@ namespace QuareFen.AppCenter.Analytics
             if (installationSource is null)
                 return;
 
-            var configuration = configurationProvider.GetConfiguration();
             try
             {
+                var configuration = configurationProvider.GetConfiguration();
                 AppCenterEvents.MultiStreamAnalyticEvent analytic;
                 // QuareFen.ElranexPdf appears both here and in the product switch with the same
                 // event. A source passed through both methods sends InstallSuccessElranexPdf twice.

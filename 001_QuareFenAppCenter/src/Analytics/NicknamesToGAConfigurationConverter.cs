@@ -41,7 +41,7 @@ namespace QuareFen.AppCenter.Analytics
                     {
                         logger.LogError($"Unable to find {nameof(GA4Configuration)} with nickname {nickname} for environment {environment}");
                         // Fallback: outside production, use the production configuration.
-                        if (environment != EnvironmentType.Production && !gaConfigurationsForNickname.TryGetValue(EnvironmentType.Production, out GAConfgiuration))
+                        if (environment == EnvironmentType.Production || !gaConfigurationsForNickname.TryGetValue(EnvironmentType.Production, out GAConfgiuration))
                         {
                             logger.LogError($"Unable to find {nameof(GA4Configuration)} with nickname {nickname} for environment {EnvironmentType.Production}. Skipping analtic for this nickname.");
                         }
@@ -77,7 +77,7 @@ namespace QuareFen.AppCenter.Analytics
                 {
                     logger.LogError($"Unable to find default {nameof(GA4Configuration)} for environment {environmentContext.GetEnvironment()}");
                     // Fallback: outside production, use the production configuration.
-                    if (environmentContext.GetEnvironment() != EnvironmentType.Production && !defaultAnalyticsConfiguration.Configuration.TryGetValue(EnvironmentType.Production, out GAConfgiuration))
+                    if (environmentContext.GetEnvironment() == EnvironmentType.Production || !defaultAnalyticsConfiguration.Configuration.TryGetValue(EnvironmentType.Production, out GAConfgiuration))
                     {
                         logger.LogError($"Unable to find default {nameof(GA4Configuration)} for environment {EnvironmentType.Production}.");
                     }

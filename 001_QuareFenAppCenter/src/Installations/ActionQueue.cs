@@ -78,6 +78,8 @@ internal class ActionQueue : IActionQueue, IDisposable
                 try
                 {
                     isCurrentlyExecutingATask = true;
+                    // An action taken after a queue shutdown fails as cancelled without starting.
+                    cancellationTokenSource.Token.ThrowIfCancellationRequested();
                     var result = await action(linkedCancellationTokenSource.Token);
                     taskCompletionSource.SetResult(result);
                 }
@@ -104,9 +106,6 @@ internal class ActionQueue : IActionQueue, IDisposable
             // Blocks until an item arrives or the token is cancelled, which ends the loop.
             foreach (var action in queue.GetConsumingEnumerable(cancellationTokenSource.Token))
             {
-                // Let the thread be interrupted
-                cancellationTokenSource.Token.ThrowIfCancellationRequested();
-
                 try
                 {
                     await action(); // Await the actual execution of each action
@@ -114,6 +113,9 @@ internal class ActionQueue : IActionQueue, IDisposable
                 catch (Exception) 
                 { 
                 }
+
+                // Let the thread be interrupted, only once the action taken above has ended.
+                cancellationTokenSource.Token.ThrowIfCancellationRequested();
             }
         }
         catch (OperationCanceledException)
@@ -131,8 +133,13 @@ internal class ActionQueue : IActionQueue, IDisposable
             if (disposing)
             {
                 Stop();
-                // Runs after Stop, so the loop has already exited when adding is closed.
+                // Runs after Stop, so the loop has already exited when adding is closed. Actions
+                // still queued then run only to fail their callers' tasks as cancelled.
                 queue.CompleteAdding();
+                while (queue.TryTake(out var pendingAction))
+                {
+                    pendingAction();
+                }
                 queue.Dispose();
                 cancellationTokenSource?.Dispose();
             }

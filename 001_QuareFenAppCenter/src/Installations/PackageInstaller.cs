@@ -281,11 +281,12 @@ namespace QuareFen.AppCenter.Installations
             catch (OperationCanceledException ex)
             {
                 // Cancellation can arrive after the platform has already registered the package,
-                // so the installed state decides between Completed and Cancelled. Any installed
-                // version of the family counts. IsInstallationSourceInstalled throws
+                // so the installed state decides between Completed and Cancelled. The family must
+                // be installed at the descriptor's version or later, so an older version left by a
+                // cancelled update does not count. IsInstallationSourceInstalled throws
                 // NotSupportedException for types other than Package and Bundle; thrown here, it
                 // leaves this method and Install reports Error.
-                var isSourceInstalled = IsInstallationSourceInstalled(packageInfo, optionalPackages);
+                var isSourceInstalled = IsInstallationSourceInstalled(packageInfo, optionalPackages) && GetInstalledPackageVersion(packageInfo) >= installedVersion;
                 if (isSourceInstalled)
                 {
                     // installation may have been cancelled, but final package has been installed

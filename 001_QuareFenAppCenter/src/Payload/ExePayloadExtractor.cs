@@ -165,7 +165,11 @@ namespace QuareFen.AppCenter.Payload
                 return false;
             }
 
-            fileStream.Seek(148, SeekOrigin.Current); // 144 bytes forward to DataDirectory + 4 bytes forward to Certificate Table
+            // The optional header follows the 20-byte COFF header. Its Certificate Table entry
+            // sits 128 bytes in for PE32 (magic 0x10b) and 144 bytes in for PE32+ (magic 0x20b).
+            fileStream.Seek(20, SeekOrigin.Current);
+            var magic = fileStream.ReadByte() | (fileStream.ReadByte() << 8);
+            fileStream.Seek(magic == 0x20b ? 142 : 126, SeekOrigin.Current);
 
             var certTableOffsetBytes = new byte[4];
             if (fileStream.Read(certTableOffsetBytes, 0, certTableOffsetBytes.Length) != certTableOffsetBytes.Length)

@@ -215,8 +215,13 @@ namespace QuareFen.AppCenter.ViewModels
                     }
                 }
 
-                // A new token source per run; CancelCommand cancels whichever one is current.
+                // A new token source per run, shared with the children that run; CancelCommand
+                // cancels whichever one is current.
                 cancellationTokenSource = new CancellationTokenSource();
+                foreach (var sourceInstallationSourceViewModel in childViewModelsToRun)
+                {
+                    sourceInstallationSourceViewModel.cancellationTokenSource = cancellationTokenSource;
+                }
                 installationResult = await installationsManager.Install(installationSourceSnapshot, cancellationTokenSource.Token);
             }
             catch (Exception ex)
