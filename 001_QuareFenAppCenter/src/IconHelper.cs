@@ -29,6 +29,7 @@ namespace QuareFen.AppCenter
                         var icon = (Icon)Icon.FromHandle(targetPtr).Clone();
 
                         NativeMethods.DestroyIcon(targetPtr);
+                        (largeIcon ? largeIconPtr : smallIconPtr)[0] = IntPtr.Zero;
 
                         return icon;
                     }

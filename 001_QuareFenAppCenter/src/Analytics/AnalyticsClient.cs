@@ -136,9 +136,8 @@ namespace QuareFen.AppCenter.Analytics
             var name = RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? "Windows" :
                 RuntimeInformation.IsOSPlatform(OSPlatform.Linux) ? "Linux" : "OSX";
             var version = Environment.OSVersion.Version.ToString();
-            // Only X64 counts as 64-bit, so Arm64 and every other architecture are reported as
-            // 32-bit.
-            var architecture = RuntimeInformation.OSArchitecture == Architecture.X64 ? "64-bit" : "32-bit";
+            // X64 and Arm64 count as 64-bit; every other architecture is reported as 32-bit.
+            var architecture = RuntimeInformation.OSArchitecture is Architecture.X64 or Architecture.Arm64 ? "64-bit" : "32-bit";
             var language = System.Globalization.CultureInfo.CurrentCulture.Name;
 
             return new OSInformation(name, version, architecture, language);

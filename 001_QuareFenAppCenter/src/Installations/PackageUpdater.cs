@@ -175,7 +175,7 @@ namespace QuareFen.AppCenter.Installations
                             error = result.ExtendedErrorCode;
                             installationStatus = InstallationResultStatus.Error;
                         }
-                        else
+                        else if (installationStatus == InstallationResultStatus.Completed)
                         {
                             transaction?.Finish(QuareFen.Telemetry.SpanStatus.Ok);
                         }

@@ -897,6 +897,9 @@ internal class MainWindowViewModel : BindableBase
 
 	private void StartListeningForPackageEvents()
 	{
+		// Overlapping runs each subscribe again when they end; unsubscribing first keeps the
+		// handlers attached once.
+		StopListeningForPackageEvents();
 		packageWatcher.PackageInstalled += PackageWatcher_PackageInstalled;
 		packageWatcher.PackageUninstalled += PackageWatcher_PackageUninstalled;
 	}
