@@ -70,6 +70,21 @@ namespace QuareFen.Tests
             Assert.Contains($"\"status\":\"{sentStatus}\"", Assert.Single(Received($"\"transaction\":\"{name}\"")));
         }
 
+        [Fact]
+        public void ScopeTransactionSetToNullStillSendsTheScopesException()
+        {
+            using (new TelemetryRuntime(new TelemetryRuntimeParameters("ElranexInstaller", dsn, "Test", _ => true, new NullLogger())))
+            {
+                MsTelemetry.Instance.WithScope(scope =>
+                {
+                    scope.Transaction = null;
+                    MsTelemetry.Instance.SendException(Thrown("scope exception"));
+                }).Dispose();
+            }
+
+            Assert.Single(Received("\"value\":\"scope exception\""));
+        }
+
         public void Dispose()
         {
             server.Dispose();

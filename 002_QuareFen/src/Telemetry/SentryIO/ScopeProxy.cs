@@ -47,8 +47,8 @@ namespace QuareFen.Telemetry.SentryIO
             // over the same transaction.
             get => scope.Transaction == null ? null : new TransactionProxy(scope.Transaction);
             // The scope stores the Sentry transaction that the TransactionProxy wraps, not the
-            // proxy itself.
-            set => scope.Transaction = (value as TransactionProxy).Transaction;
+            // proxy itself; null or any other transaction clears it.
+            set => scope.Transaction = (value as TransactionProxy)?.Transaction;
         }
 
         public IReadOnlyDictionary<string, object> Extra => scope.Extra;
