@@ -4,6 +4,7 @@ using QuareFen.Constants;
 using QuareFen.Constants.Environment;
 using QuareFen.Platform;
 using QuareFen.Windows;
+using QuareFen.Windows.Threading;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,6 +59,15 @@ public class PlatformTests
         first.Dispose();
         using var third = new MultiInstanceGuard(name);
         Assert.False(third.IsAnotherInstanceAlreadyRunning());
+    }
+
+    [Fact]
+    public void ProcessRegistryWithoutItsSharedMemoryFailsWithTheCause()
+    {
+        // Named shared memory is not supported on Linux, so the registry never creates it there.
+        var exception = Record.Exception(() => new ProcessRegistry("QuareFen.Tests." + Guid.NewGuid().ToString("N"), 1).Dispose());
+
+        Assert.IsNotType<NullReferenceException>(exception);
     }
 
     [Theory]

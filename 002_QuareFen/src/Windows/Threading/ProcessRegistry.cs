@@ -128,6 +128,7 @@ namespace QuareFen.Windows.Threading
 								if (localRegistrationChanged)
 								{
 									processRegistrations[i] = changedRegistration;
+									localRegistration = currentProcessRegistration = changedRegistration;
 								}
 							}
 						}
@@ -221,9 +222,10 @@ namespace QuareFen.Windows.Threading
 				if (acquired)
 				{
 					var processRegistrations = new ProcessRegistrationContainer(ReadProcessRegistrations());
+					var registrationCount = processRegistrations.Count;
 					// The indexer reads the original items and RemoveAt only marks a slot as Null,
-					// so indexes do not shift after a removal.
-					for (int i = 0; i < processRegistrations.Count; ++i)
+					// so indexes do not shift after a removal and every original slot is visited.
+					for (int i = 0; i < registrationCount; ++i)
 					{
 						var processRegistration = processRegistrations[i];
 
@@ -390,7 +392,9 @@ namespace QuareFen.Windows.Threading
 
 			try
 			{
-				if (acquired)
+				// Without shared memory (the constructor failed or timed out) there is nothing to
+				// unregister.
+				if (acquired && registrationsMemory is not null)
 				{
 					var newRegistrations = ReadProcessRegistrations().ToList();
 					if (localRegistration != Diagnostics.ProcessRegistration.Null && newRegistrations.Contains(localRegistration))
