@@ -179,11 +179,14 @@ public class DependencyPackages
 
         foreach (var missingDependency in frameworkPackagesNotFoundOrDoesntHaveMinVersionRequiredInstalled)
         {
-            // Name and Publisher must both match exactly. Only the first matching entry is used,
-            // so one package is added per missing dependency.
+            // Name and Publisher must both match exactly, and the architecture must suit this
+            // process. Only the first matching entry is used, so one package is added per missing
+            // dependency.
             var matchingDependencyPackage = installer.DependencyPackages.FirstOrDefault(
                 dep => dep.Name == missingDependency.Name &&
-                       dep.Publisher == missingDependency.Publisher);
+                       dep.Publisher == missingDependency.Publisher &&
+                       IsPackageProcessorArchitectureMatchingCurrentMachineProcessorArchitecture(
+                           ConvertToPackageArchitecture(dep.ProcessorArchitecture)));
 
             if (matchingDependencyPackage is not null)
             {
@@ -207,8 +210,8 @@ public class DependencyPackages
     }
 
     /// <summary>
-    /// Matching ignores case. Any other value, such as arm64, maps to Unknown, which the
-    /// architecture check never accepts.
+    /// Matching ignores case. Any other value maps to Unknown, which the architecture check never
+    /// accepts.
     /// </summary>
     private static ProcessorArchitecture ConvertToPackageArchitecture(string packageArchitectureString)
     {
@@ -217,6 +220,7 @@ public class DependencyPackages
             "x86" => ProcessorArchitecture.X86,
             "arm" => ProcessorArchitecture.Arm,
             "x64" => ProcessorArchitecture.X64,
+            "arm64" => ProcessorArchitecture.Arm64,
             "neutral" => ProcessorArchitecture.Neutral,
             _ => ProcessorArchitecture.Unknown
         };
@@ -241,6 +245,7 @@ public class DependencyPackages
         {
             case ProcessorArchitecture.X64 when runtimeProcessArchitecture == Architecture.X64:
             case ProcessorArchitecture.X86 when runtimeProcessArchitecture == Architecture.X86:
+            case ProcessorArchitecture.Arm64 when runtimeProcessArchitecture == Architecture.Arm64:
             // Arm packages are accepted for both Arm and Arm64 processes.
             case ProcessorArchitecture.Arm when runtimeProcessArchitecture is Architecture.Arm or Architecture.Arm64:
                 return true;
