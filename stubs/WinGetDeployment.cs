@@ -36,7 +36,7 @@ namespace Microsoft.Management.Deployment
 
     public enum PackageFieldMatchOption
     {
-        StartsWithCaseInsensitive,
+        EqualsCaseInsensitive,
     }
 
     public enum PackageInstallMode
@@ -111,12 +111,12 @@ namespace Microsoft.Management.Deployment
         }
 
         /// <summary>
-        /// Matches the catalog's packages whose id starts with every filter's value, ignoring case.
+        /// Matches the catalog's packages whose id equals every filter's value, ignoring case.
         /// </summary>
         public FindPackagesResult FindPackages(FindPackagesOptions options)
         {
             var matches = packages
-                .Where(p => options.Filters.All(f => p.Id.StartsWith(f.Value, StringComparison.OrdinalIgnoreCase)))
+                .Where(p => options.Filters.All(f => string.Equals(p.Id, f.Value, StringComparison.OrdinalIgnoreCase)))
                 .Select(p => new MatchResult(p))
                 .ToList();
             return new FindPackagesResult(FindPackagesResultStatus.Ok, null, matches);

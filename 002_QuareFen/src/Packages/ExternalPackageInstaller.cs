@@ -169,8 +169,7 @@ public class ExternalPackageInstaller : IExternalPackageInstaller
 
     private IAsyncOperationWithProgress<InstallResult, InstallProgress> InstallInternal(string packageId)
     {
-        // An empty id would make the StartsWith filter match every package, so it is rejected here
-        // up front.
+        // An empty id names no package, so it is rejected here up front.
         if (string.IsNullOrEmpty(packageId))
         {
             throw new ArgumentNullException(nameof(packageId));
@@ -205,9 +204,9 @@ public class ExternalPackageInstaller : IExternalPackageInstaller
         
         filter.Field = PackageMatchField.Id;
         filter.Value = packageId;
-        // Prefix matching means an id can match longer ids too; only the first match is used, so
-        // the catalog's ordering decides which package gets installed.
-        filter.Option = PackageFieldMatchOption.StartsWithCaseInsensitive;
+        // Only a package with exactly this id, ignoring case, matches, so no other package whose
+        // id merely starts with it can be installed in its place.
+        filter.Option = PackageFieldMatchOption.EqualsCaseInsensitive;
         options.Filters.Add(filter);
 
         FindPackagesResult findPackagesResult = connectResult.PackageCatalog.FindPackages(options)
