@@ -12,7 +12,7 @@ namespace QuareFen.Wpf.Controls
 {
     /// <summary>
     /// Reports the drop-down content as the peer's only child, so UI automation finds it under the
-    /// button.
+    /// button; without content the peer has no children.
     /// </summary>
     internal class DropDownAutomationPeer : FrameworkElementAutomationPeer
     {
@@ -23,7 +23,7 @@ namespace QuareFen.Wpf.Controls
             _dropDownButton = dropDownButton;
         }
 
-        protected override List<AutomationPeer> GetChildrenCore() => new List<AutomationPeer>()
+        protected override List<AutomationPeer> GetChildrenCore() => _dropDownButton.DropDownContent == null ? null : new List<AutomationPeer>()
         {
             new FrameworkElementAutomationPeer(_dropDownButton.DropDownContent)
         };
@@ -460,7 +460,10 @@ namespace QuareFen.Wpf.Controls
         {
             if (ContextMenu != null)
             {
+                // Removing first keeps one subscription when the menu was built before loading.
+                ContextMenu.Closed -= ContextMenuClosed;
                 ContextMenu.Closed += ContextMenuClosed;
+                ContextMenu.Opened -= ContextMenu_Opened;
                 ContextMenu.Opened += ContextMenu_Opened;
             }
         }
@@ -503,8 +506,14 @@ namespace QuareFen.Wpf.Controls
             }
             else
             {
-                // Other content becomes the only item of a new menu on every rebuild. The menu is
-                // outside the button's tree, so the DataContext is handed over explicitly.
+                // Other content becomes the only item of a new menu on every rebuild; the old menu
+                // lets go of it first, since it can have only one parent. The menu is outside the
+                // button's tree, so the DataContext is handed over explicitly.
+                if (ContextMenu is DropDownButtonMenu oldMenu)
+                {
+                    oldMenu.ItemsSource = null;
+                }
+
                 ContextMenu = new DropDownButtonMenu();
 
                 //Initializing the drop down context menu.

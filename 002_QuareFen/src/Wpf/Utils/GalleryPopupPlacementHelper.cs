@@ -16,9 +16,9 @@ namespace QuareFen.Wpf.Utils
         public GalleryPopupPlacementHelper()
         {
             // Reads the flow direction from an application resource. If the resource is absent,
-            // the cast does not yield LeftToRight, so the right-to-left placement is used.
+            // the field keeps LeftToRight.
             flowDirection =
-                (FlowDirection) Application.Current.TryFindResource("FlowDirection");
+                Application.Current.TryFindResource("FlowDirection") as FlowDirection? ?? flowDirection;
         }
 
         public CustomPopupPlacementCallback SimplePlacementCallback =>

@@ -76,7 +76,7 @@ namespace QuareFen.Wpf.Controls.Behaviors
             return (string)obj.GetValue(DropDownButtonToolTipDescriptionProperty);
         }
 
-        public static void SetDropDownButtonToolTipDescription(DependencyObject obj, int value)
+        public static void SetDropDownButtonToolTipDescription(DependencyObject obj, string value)
         {
             obj.SetValue(DropDownButtonToolTipDescriptionProperty, value);
         }
