@@ -56,8 +56,9 @@ namespace QuareFen.Wpf.Behaviors
                     new NumberSubstitution(),
                     1);
 
-                // No MaxTextWidth is set, so the text is measured unwrapped and its height is
-                // taken as one line.
+                // No MaxTextWidth is set and only the first line is kept, so the text is measured
+                // unwrapped and its height is one line even when the text holds line breaks.
+                formattedText.MaxLineCount = 1;
                 var lineHeight = formattedText.Height;
 
                 // E.g. line height 16, MaxLines 3, padding 2 and 2: MaxHeight 52.

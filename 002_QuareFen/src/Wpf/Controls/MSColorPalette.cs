@@ -122,14 +122,15 @@ namespace QuareFen.Wpf.Controls
         }
 
         /// <summary>
-        /// Writes the new value back to the same property on the palette.
+        /// Writes the new value back to the same property on the palette as its current value, so a
+        /// binding or style that supplied it stays in place.
         /// </summary>
         private static void OnPaletteColumnsCountPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var paletteControl = d as MSColorPalette;
             if (paletteControl != null)
             {
-                paletteControl.PaletteColumnsCount = (int)e.NewValue;
+                paletteControl.SetCurrentValue(PaletteColumnsCountProperty, (int)e.NewValue);
             }
         }
 
@@ -138,7 +139,7 @@ namespace QuareFen.Wpf.Controls
             var paletteControl = d as MSColorPalette;
             if (paletteControl != null)
             {
-                paletteControl.PaletteOrientation = (Orientation)e.NewValue;
+                paletteControl.SetCurrentValue(PaletteOrientationProperty, (Orientation)e.NewValue);
             }
         }
 

@@ -137,8 +137,8 @@ public class StandardTitleBar : ContentControl
     {
         base.OnApplyTemplate();
 
-        // Add throws on a duplicate key, so applying the template a second time to the same
-        // instance would fail, because parts is never cleared.
+        // Cleared first, so applying the template again holds only the new template's buttons.
+        parts.Clear();
         foreach (ButtonType button in buttonsParts.Keys)
         {
             if (GetTemplateChild(buttonsParts[button]) is Button buttonObject)

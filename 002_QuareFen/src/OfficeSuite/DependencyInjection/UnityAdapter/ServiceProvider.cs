@@ -77,13 +77,14 @@ internal sealed class ServiceProvider : IServiceProvider
     }
 
     /// <summary>
-    /// Resolves one object exactly as GetService does, with the same key and overrides.
+    /// Resolves every registration of the type with the overrides, as GetAllServices&lt;T&gt; does;
+    /// ResolveAll takes no key.
     /// </summary>
     public object GetAllServices(Type serviceType, string key, params IObjectOverride[] objectOverrides)
     {
         var convertedOverrides = GetResolverOverrides(objectOverrides);
 
-        var res = unityContainer.Resolve(serviceType, key, convertedOverrides);
+        var res = unityContainer.ResolveAll(serviceType, convertedOverrides);
         return res;
     }
 

@@ -1,7 +1,9 @@
 using Fluent;
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Threading;
 
 namespace QuareFen.Wpf.Controls.Behaviors
 {
@@ -52,7 +54,9 @@ namespace QuareFen.Wpf.Controls.Behaviors
                 if (e.Key == Key.Return && fluentMenuItem.HasItems && !fluentMenuItem.IsSubmenuOpen)
                 {
                     fluentMenuItem.IsSubmenuOpen = true;
-                    FocusFirstVisibleUIElementInSubMenu(fluentMenuItem);
+                    // The submenu's containers are generated and shown only by the layout that
+                    // follows, so focus moves once the dispatcher reaches Loaded priority.
+                    fluentMenuItem.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => FocusFirstVisibleUIElementInSubMenu(fluentMenuItem)));
                     // Marking the key handled stops the item's own Enter processing from running
                     // after the submenu is opened.
                     e.Handled = true;

@@ -159,8 +159,9 @@ namespace QuareFen.Wpf.Controls.ImageEditor
 			var editor = (MSImageEditor)sender;
 			editor.currentImage = (MSBitmap)e.NewValue;
 			editor.UpdateMainImage();
-			// Re-attaches the current tool so it is set up again for the new image.
-			editor.ExecuteTool(editor.executingTool);
+			// Re-attaches the current tool so it is set up again for the new image; before the
+			// template is applied, the tool waiting for it stays queued.
+			editor.ExecuteTool(editor.executingTool ?? editor.toolToExecuteOnApplyTemplate);
 		}
 
 		private static void CropToolChangedCallback(DependencyObject sender, DependencyPropertyChangedEventArgs e)
