@@ -23,7 +23,7 @@ public class AppInstallerDownloader : IAppInstallerDownloader
         // hanging.
         httpClient.Timeout = TimeSpan.FromSeconds(10);
 
-        var stream = await Task
+        using var stream = await Task
            .Run(() => httpClient.GetStreamAsync(appInstallerUri), cancellationToken)
            .ConfigureAwait(false);
         using var memoryStream = new MemoryStream();

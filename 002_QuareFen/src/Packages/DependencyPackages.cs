@@ -34,14 +34,15 @@ public class DependencyPackages
         AppInstaller installer,
         CancellationToken cancellationToken)
     {
-        // Any failure while reading manifests or querying installed packages is logged and raised
-        // as an event, then handled by the fallback below rather than thrown to the caller.
+        // Any failure while reading manifests or querying installed packages, other than a
+        // cancellation, is logged and raised as an event, then handled by the fallback below rather
+        // than thrown to the caller.
         try
         {
             var result = await GetDependencyPackagesNeedToInstallAsyncInternal(installer, cancellationToken);
             return result;
         }
-        catch (Exception ex)
+        catch (Exception ex) when (ex is not OperationCanceledException)
         {
             logger.LogError(ex);  
             OnGetDependencyPackagesError?.Invoke(this, ex);

@@ -97,8 +97,9 @@ public class ExternalPackageInstaller : IExternalPackageInstaller
             }
             catch (OperationCanceledException)
             {
-                // Cancellation is rethrown at once so it skips the fallback and is recorded as
-                // Cancelled by the outer handler.
+                // The COM span is finished as Cancelled, and cancellation is rethrown at once so it
+                // skips the fallback and is recorded as Cancelled by the outer handler.
+                comSpan.Finish(SpanStatus.Cancelled);
                 throw;
             }
             catch (Exception e)

@@ -19,11 +19,12 @@ namespace QuareFen.Wpf
             if (ImageLoader != null)
             {
                 // Right-to-left looks up a separate asset, for example "back" becomes "back_rtl".
-                // The suffix is written into Name itself.
+                // The suffix is added to a copy, so Name stays as set for the next call.
+                var name = Name;
                 if (FlowDirection == System.Windows.FlowDirection.RightToLeft)
-                    this.Name += "_rtl";
+                    name += "_rtl";
 
-                return ImageLoader.LoadImage(Name);
+                return ImageLoader.LoadImage(name);
             }
 
             // Without a loader the markup resolves to no image.

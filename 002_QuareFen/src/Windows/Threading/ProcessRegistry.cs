@@ -294,7 +294,7 @@ namespace QuareFen.Windows.Threading
 
 		private static string GenerateRegistrationWaitHandleName(string name, long memberId)
 		{
-			return EnsureLessThanOrEqualMaxLength("Local\\wait.handle." + name + memberId.ToString());
+			return EnsureLessThanOrEqualMaxLength("Local\\wait.handle." + name + "." + memberId.ToString());
 		}
 
 		private bool AcquireRegistrationMutex()

@@ -59,8 +59,6 @@ namespace QuareFen.Wpf.Behaviors
 			Window window = (Window)d;
 			if ((bool)e.NewValue)
 			{
-				// Disabling only skips this block, so handlers and context from an earlier enable
-				// stay attached.
 				SetContext(d, new ManageDefaultButtonContext());
 				var helper = new WindowInteropHelper(window);
 				// Without a handle the visual tree may not be ready, so the button scan waits for
@@ -76,6 +74,13 @@ namespace QuareFen.Wpf.Behaviors
 				{
 					OnIsEnabled(window);
 				}
+			}
+			else
+			{
+				// Without a context the handlers left on the window and its buttons do nothing, and a
+				// pending scan is dropped; enabling again starts afresh.
+				SetContext(d, null);
+				window.SourceInitialized -= AssociatedObject_SourceInitialized;
 			}
 
 		}

@@ -441,8 +441,9 @@ namespace QuareFen.Wpf.Controls
         #region [Button Event Handlers]
 
         /// <summary>
-        /// StaysOpen is cleared before IsOpen so the menu really closes on unload. OnLoaded adds
-        /// back the handlers removed here.
+        /// StaysOpen is cleared before IsOpen so the menu really closes on unload. The menu's Closed
+        /// comes later, after its handler is removed, so an open drop-down is marked closed here.
+        /// OnLoaded adds back the handlers removed here.
         /// </summary>
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
@@ -453,6 +454,11 @@ namespace QuareFen.Wpf.Controls
 
                 ContextMenu.StaysOpen = false;
                 ContextMenu.IsOpen = false;
+
+                if (IsOpen)
+                {
+                    ContextMenuClosed(ContextMenu, EventArgs.Empty);
+                }
             }
         }
 

@@ -97,9 +97,10 @@ namespace QuareFen.Wpf.Controls
                     paletteItem.Content = paletteItem.Color;
                 }
 
-                // Bare Color items are their own color value, so the binding uses an empty path
-                // (the item itself); other items are read through ColorPropertyPath.
-                string path = item is Color ? string.Empty : ColorPropertyPath;
+                // Bare Color items, and palette items whose content is their Color, are their own
+                // color value, so the binding uses an empty path; other items are read through
+                // ColorPropertyPath.
+                string path = item is Color || item is MSColorPaletteItem ? string.Empty : ColorPropertyPath;
                 paletteItem.ContentTemplate = GetContentTemplate(path);
             }
 

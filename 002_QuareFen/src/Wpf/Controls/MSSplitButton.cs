@@ -39,9 +39,9 @@ namespace QuareFen.Wpf.Controls
 		static MSSplitButton()
 		{
 			DefaultStyleKeyProperty.OverrideMetadata(typeof(MSSplitButton), new FrameworkPropertyMetadata(typeof(MSSplitButton)));
-			// Empty metadata makes the default FocusVisualStyle null, so no focus rectangle is
-			// drawn unless a style sets one.
-			FocusVisualStyleProperty.OverrideMetadata(typeof(MSSplitButton), new FrameworkPropertyMetadata());
+			// A null default FocusVisualStyle means no focus rectangle is drawn unless a style
+			// sets one.
+			FocusVisualStyleProperty.OverrideMetadata(typeof(MSSplitButton), new FrameworkPropertyMetadata((Style)null));
 		}
 
 		public CornerRadius ButtonPartCornerRadius

@@ -113,14 +113,13 @@ public class StandardTitleBar : ContentControl
     }
 
     /// <summary>
-    /// The getter and setter read and write ContentProperty, not WindowButtonsContentProperty, so
-    /// this property is the same value as Content.
+    /// Held in WindowButtonsContentProperty, apart from Content, so the title bar can show both.
     /// </summary>
     [Bindable(true)]
     public object WindowButtonsContent
     {
-        get => GetValue(ContentProperty);
-        set => SetValue(ContentProperty, value);
+        get => GetValue(WindowButtonsContentProperty);
+        set => SetValue(WindowButtonsContentProperty, value);
     }
 
     public static void SetParentWindow(UIElement element, ChromeWindow value)
